@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace Melradex.Software.Cad.SheetMetal.DataEditor.Views
+{
+    /// <summary>
+    /// Interaction logic for InformationView.xaml
+    /// </summary>
+    public partial class InformationView : UserControl
+    {
+        public InformationView()
+        {
+            // Creates the grid with its seven named rows from the XAML.
+            this.InitializeComponent();
+        }
+    }
+}
