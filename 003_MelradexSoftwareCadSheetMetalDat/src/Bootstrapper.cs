@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Utility;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Utility;

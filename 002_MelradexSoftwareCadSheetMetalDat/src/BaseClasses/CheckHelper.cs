@@ -389,7 +389,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
             }
             else
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILocalization>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<ILocalization>();
             }
 
         }

@@ -5,7 +5,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
 {
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Converts  strings into to enumeration types and vice versa.

@@ -4,7 +4,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Utility
     using System.IO;
 
     using Microsoft.Practices.Prism.Logging;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 

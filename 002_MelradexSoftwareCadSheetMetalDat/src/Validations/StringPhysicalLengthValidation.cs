@@ -5,7 +5,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Validations
     using System.Windows.Controls;
     using System.Windows.Data;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;

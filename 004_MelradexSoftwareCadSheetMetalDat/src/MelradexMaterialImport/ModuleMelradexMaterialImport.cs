@@ -1,7 +1,7 @@
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.MelradexMaterialImport

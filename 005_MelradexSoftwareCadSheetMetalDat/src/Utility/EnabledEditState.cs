@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Events;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;

@@ -4,7 +4,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
     using System.Windows.Input;
     using Infrastructure.InteractionRequests.ViewModels;
     using Infrastructure.Interfaces;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Utility;
 
     /// <summary>View model for password checking.</summary>

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Microsoft.Practices.Prism.Mvvm;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 using System.Linq.Expressions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels.BaseClasses;
 
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels

@@ -2,7 +2,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 {
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.InteractionRequests.ViewModels;

@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 {

@@ -1,7 +1,7 @@
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.InteractionRequests.ViewModels
 {
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps;

@@ -9,7 +9,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
     using System.Linq;
     using System.Windows;
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps;
 

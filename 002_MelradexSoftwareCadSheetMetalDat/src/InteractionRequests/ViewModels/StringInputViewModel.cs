@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 using System.Linq.Expressions;
