@@ -24,12 +24,12 @@ public class CCliInitializationHandler : IDisposable
     /// Executes if the assembly is unknown
     /// This is the better way to resolve assemblies when the assemblies are only loaded after a specific trigger command.
     /// To get the assemblies that are awaited some kind of Information must be added which assemblies to search for
-    /// The assemblies must be located in the subdirectory lib of the directory where the Plugin is located
+    /// The assemblies must be located in the folder lib beside the directory where the Plugin is located
     /// </summary>
     public Assembly AssemblyResolveEventHandler(object sender, ResolveEventArgs args)
     {
         Assembly result = null;
-        var requestingAssembly = Assembly.GetCallingAssembly();
+        var requestingAssembly = args.RequestingAssembly;
         // Requests from any other assembly are left unresolved.
         if (sheetMetalAssembly == requestingAssembly)
         {

@@ -104,9 +104,10 @@ namespace Melradex.Software.Shared.Tools.Notify
         // The timer always runs at least 2000 ms, so a balloon with Timeout 500 still holds the
         // queue for 2 s, and Timeout 5000 holds it for 5 s.
         timer.Interval =  Math.Max(2000, wItem.Timeout);
-        notifyIcon.ShowBalloonTip(wItem.Timeout, wItem.Title, wItem.Text, wItem.Icon);
-
+        // Started before the balloon shows: showing it closes the previous one, and that closed event
+        // must find the timer running or it would show the next item at once.
         timer.Start();
+        notifyIcon.ShowBalloonTip(wItem.Timeout, wItem.Title, wItem.Text, wItem.Icon);
       }
     }
 

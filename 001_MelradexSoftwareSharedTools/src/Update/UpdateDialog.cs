@@ -20,13 +20,13 @@ namespace Melradex.Software.Shared.Tools.Update
         {
             log = new Queue<string>();
             fileDownloader = fd;
+            InitializeComponent();
             Text = updater.ProductName + " Updater";
             updater.LogMessage += updater_LogMessage;
             fileDownloader.DownloadStarted += fd_DownloadStarted;
             fileDownloader.ProgressChanged += fd_ProgressChanged;
             fileDownloader.DownloadComplete += fd_DownloadComplete;
             fileDownloader.DownloadAborted += fd_DownloadAborted;
-            InitializeComponent();
         }
 
         void updater_LogMessage(object sender, StringEventArgs e)

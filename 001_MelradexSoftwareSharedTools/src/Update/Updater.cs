@@ -66,9 +66,9 @@ namespace Melradex.Software.Shared.Tools.Update
             if (config.UseVersionForUpdate) return;
             // read actual version
             currentVersionDateTime = new DateTime();
-            if (File.Exists(config.DownloadDir + @"\current.txt"))
+            if (File.Exists(Path.Combine(config.DownloadDir, "current.txt")))
             {
-                StreamReader sr = new StreamReader(config.DownloadDir + @"\current.txt");
+                StreamReader sr = new StreamReader(Path.Combine(config.DownloadDir, "current.txt"));
                 string currentVersionStr = sr.ReadLine();
                 sr.Close();
                 currentVersionDateTime = ParseDateStr(currentVersionStr);
@@ -108,12 +108,12 @@ namespace Melradex.Software.Shared.Tools.Update
                 {
                     fd.Download(config.DistHost + "/" + config.ProductName + "/latest.txt", config.DownloadDir);
                 }
-                if (File.Exists(config.DownloadDir + @"\latest.txt"))
+                if (File.Exists(Path.Combine(config.DownloadDir, "latest.txt")))
                 {
-                    StreamReader sr = new StreamReader(config.DownloadDir + @"\latest.txt");
+                    StreamReader sr = new StreamReader(Path.Combine(config.DownloadDir, "latest.txt"));
                     string latestVersion = sr.ReadLine();
                     sr.Close();
-                    File.Delete(config.DownloadDir + @"\latest.txt");
+                    File.Delete(Path.Combine(config.DownloadDir, "latest.txt"));
                     if (!IsPlainFileName(latestVersion))
                     {
                         return false;
@@ -150,11 +150,11 @@ namespace Melradex.Software.Shared.Tools.Update
                                 + latestVersion, config.DownloadDir);
                         }
                         // unzip archiv
-                        if (File.Exists(config.DownloadDir + @"\" + latestVersion))
+                        if (File.Exists(Path.Combine(config.DownloadDir, latestVersion)))
                         {
                             Log("Entpacke neue Version...");
-                            Zipper.DoUnZipDir(config.DownloadDir + @"\" + latestVersion, config.DownloadDir, config.ZipPassword);
-                            File.Delete(config.DownloadDir + @"\" + latestVersion);
+                            Zipper.DoUnZipDir(Path.Combine(config.DownloadDir, latestVersion), config.DownloadDir, config.ZipPassword);
+                            File.Delete(Path.Combine(config.DownloadDir, latestVersion));
                             // remove & create old dir
                             if (Directory.Exists(config.OldVersionDir))
                             {
@@ -169,20 +169,19 @@ namespace Melradex.Software.Shared.Tools.Update
                                 string fileTmp = GetFileName(fileT);
                                 if (File.Exists(fileTmp))
                                 {
-                                    File.Move(fileTmp, config.OldVersionDir + @"\" + fileTmp);
+                                    File.Move(fileTmp, Path.Combine(config.OldVersionDir, fileTmp));
                                 }
                                 File.Move(fileT, fileTmp);
                             }
                             if (!config.UseVersionForUpdate)
                             {
                                 // write current version
-                                StreamWriter fsCurrent = new StreamWriter(config.DownloadDir + @"\current.txt", false);
+                                StreamWriter fsCurrent = new StreamWriter(Path.Combine(config.DownloadDir, "current.txt"), false);
                                 fsCurrent.WriteLine(latestVersion.Replace(".zip", ""));
                                 fsCurrent.Close();
                             }
                             Log("Aktualisierung abgeschlossen.");
                             Thread.Sleep(2000);
-                            updateDialog.Close();
                             return true;
                         }
                         else
@@ -194,7 +193,6 @@ namespace Melradex.Software.Shared.Tools.Update
                     {// no new version
                         Log("Keine Aktualisierungen gefunden.");
                         Thread.Sleep(2000);
-                        updateDialog.Close();
                         return false;
                     }
                 }
@@ -207,11 +205,16 @@ namespace Melradex.Software.Shared.Tools.Update
             {
                 return false;
             }
+            finally
+            {
+                // every path closes the dialog, whose thread would otherwise keep the process alive
+                updateDialog.Close();
+            }
         }
 
         private string ParseVersion(string newVersionStr)
         {
-            int versionIndex = newVersionStr.IndexOf("_");
+            int versionIndex = newVersionStr.LastIndexOf("_");
             if (versionIndex > -1 && newVersionStr.Length > versionIndex)
             {
                 newVersionStr = newVersionStr.Substring(versionIndex + 1);
@@ -245,8 +248,7 @@ namespace Melradex.Software.Shared.Tools.Update
 
         private string GetFileName(string fileFullPath)
         {
-            string[] parts = fileFullPath.Split(new char[] { '\\' });
-            return parts[parts.Length -1];
+            return Path.GetFileName(fileFullPath);
         }
 
         private void ShowUpdateDialog()

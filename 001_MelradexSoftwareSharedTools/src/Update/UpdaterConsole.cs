@@ -26,12 +26,8 @@ namespace Melradex.Software.Shared.Tools.Update
         private int progressBars = 0;
         private UpdateConfig config = null;
 
-        public UpdaterConsole() {
-            Initialize();
-        }
-        public UpdaterConsole(String configFile) {
-            Initialize();
-        }
+        public UpdaterConsole() : this(string.Empty) { }
+        public UpdaterConsole(String configFile) : this(UpdateConfig.Load(configFile)) { }
         public UpdaterConsole(UpdateConfig conf)
         {
             config = conf;
@@ -71,6 +67,7 @@ namespace Melradex.Software.Shared.Tools.Update
         }
 
         private void Initialize() {
+            if (!enabled) return;
             // Initialize the updater
             fd = new WebFileDownloader();
             fd.DownloadStarted += fd_DownloadStarted;
@@ -86,9 +83,9 @@ namespace Melradex.Software.Shared.Tools.Update
             }
             // if version file exists, read local version, else set to zero date
             else
-                if (File.Exists(downloadDir + @"\current.txt"))
+                if (File.Exists(Path.Combine(downloadDir, "current.txt")))
                 {
-                    StreamReader sr = new StreamReader(downloadDir + @"\current.txt");
+                    StreamReader sr = new StreamReader(Path.Combine(downloadDir, "current.txt"));
                     String v = sr.ReadLine();
                     sr.Close();
                     currentVersion = ParseDateStr(v);
@@ -109,12 +106,12 @@ namespace Melradex.Software.Shared.Tools.Update
                 // get latest version number
                 fd.Download(distHost + "/" + productName + "/latest.txt", downloadDir);
 
-                if (File.Exists(downloadDir + @"\latest.txt"))
+                if (File.Exists(Path.Combine(downloadDir, "latest.txt")))
                 {
-                    StreamReader sr = new StreamReader(downloadDir + @"\latest.txt");
+                    StreamReader sr = new StreamReader(Path.Combine(downloadDir, "latest.txt"));
                     String latestVersionStr = sr.ReadLine();
                     sr.Close();
-                    File.Delete(downloadDir + @"\latest.txt");
+                    File.Delete(Path.Combine(downloadDir, "latest.txt"));
 
                     DateTime latestVersion = ParseDateStr(latestVersionStr.Replace(".zip", ""));
                     Log("Latest version: " + latestVersionStr.Replace(".zip", ""));
@@ -128,15 +125,15 @@ namespace Melradex.Software.Shared.Tools.Update
                         fd.Download(distHost+"/"+productName+"/" + latestVersionStr, downloadDir);
 
                         // if there is an new version
-                        if (File.Exists(downloadDir + @"\" + latestVersionStr))
+                        if (File.Exists(Path.Combine(downloadDir, latestVersionStr)))
                         {
                             Log("Unzipping new version...");
 
                             // unzip the new version
-                            Zipper.DoUnZipDir(downloadDir + @"\" + latestVersionStr, downloadDir, zipPassword);
+                            Zipper.DoUnZipDir(Path.Combine(downloadDir, latestVersionStr), downloadDir, zipPassword);
 
                             // delete the zip file
-                            File.Delete(downloadDir + @"\" + latestVersionStr);
+                            File.Delete(Path.Combine(downloadDir, latestVersionStr));
 
                             // if old version directory exists
                             if (Directory.Exists(oldVersionDir))
@@ -167,13 +164,13 @@ namespace Melradex.Software.Shared.Tools.Update
                                 if (File.Exists(currentFile))
                                 {
                                     // move it to old version directory
-                                    File.Move(currentFile, oldVersionDir + @"\" + currentFile);
+                                    File.Move(currentFile, Path.Combine(oldVersionDir, currentFile));
                                 }
                                 File.Move(newFile, currentFile);
                             }
 
                             // update current version info
-                            StreamWriter sw = new StreamWriter(downloadDir + @"\current.txt",false);
+                            StreamWriter sw = new StreamWriter(Path.Combine(downloadDir, "current.txt"),false);
                             sw.WriteLine(latestVersionStr.Replace(".zip",""));
                             sw.Close();
 
@@ -201,8 +198,7 @@ namespace Melradex.Software.Shared.Tools.Update
 
         private string GetFileName(String fileFullPath)
         {
-            String[] paths = fileFullPath.Split('\\');
-            return paths[paths.Length - 1];
+            return Path.GetFileName(fileFullPath);
         }
 
         private DateTime ParseDateStr(String s)
