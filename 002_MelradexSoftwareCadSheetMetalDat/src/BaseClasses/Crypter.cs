@@ -63,6 +63,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
             key = null;
             tDes.Clear();
             tDes = null;
+            this.isInitialized = false;
             return 0;
         }
 

@@ -244,25 +244,99 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
 
             if (this.Type.Equals(unitTypes["Degree"]))
             {
-                factor1 = 1.0 / 360.0 / Math.Pow(10, this.Prefix.Exponent);
+                factor1 = 1.0 / 360.0 * Math.Pow(10, this.Prefix.Exponent);
             }
             else if (this.Type.Equals(unitTypes["Radian"]))
             {
-                factor1 = 0.5 / Math.PI;
+                factor1 = 0.5 / Math.PI * Math.Pow(10, this.Prefix.Exponent);
             }
 
             if (targetUnit.Type.Equals(unitTypes["Degree"]))
             {
-                factor2 = 1.0 / 360.0 / Math.Pow(10, this.Prefix.Exponent);
+                factor2 = 1.0 / 360.0 * Math.Pow(10, targetUnit.Prefix.Exponent);
             }
             else if (targetUnit.Type.Equals(unitTypes["Radian"]))
             {
-                factor2 = 0.5 / Math.PI;
+                factor2 = 0.5 / Math.PI * Math.Pow(10, targetUnit.Prefix.Exponent);
             }
 
             if (!double.IsNaN(factor1) && !double.IsNaN(factor2))
             {
                 return factor1 / factor2;
+            }
+            else
+            {
+                throw new System.InvalidOperationException("Target unit not supported");
+            }
+        }
+    }
+
+    public class LengthPhysicalUnit : PhysicalUnit
+    {
+        static private readonly Dictionary<string, UnitType> unitTypes;
+        static private readonly Dictionary<UnitType, double> meterFactors;
+        static private readonly LengthPhysicalUnit systemUnit;
+
+        static LengthPhysicalUnit()
+        {
+            unitTypes = new Dictionary<string, UnitType>();
+            unitTypes.Add("Meter", new UnitType("Meter", "m"));
+            unitTypes.Add("Inch", new UnitType("Inch", "in"));
+            unitTypes.Add("Foot", new UnitType("Foot", "ft"));
+            unitTypes.Add("Yard", new UnitType("Yard", "yd"));
+
+            meterFactors = new Dictionary<UnitType, double>();
+            meterFactors.Add(unitTypes["Meter"], 1.0);
+            meterFactors.Add(unitTypes["Inch"], 0.0254);
+            meterFactors.Add(unitTypes["Foot"], 0.3048);
+            meterFactors.Add(unitTypes["Yard"], 0.9144);
+
+            systemUnit = LengthPhysicalUnit.Create("mm");
+        }
+
+        public LengthPhysicalUnit()
+        {
+            this.TrySetUnit("mm");
+        }
+
+        /// <summary>
+        /// Gets the system length unit, the millimeter.
+        /// </summary>
+        public override PhysicalUnit SystemUnit
+        {
+            get { return systemUnit; }
+        }
+
+        internal override Dictionary<string, UnitType> UnitTypes
+        {
+            get
+            {
+                return unitTypes;
+            }
+        }
+
+        /// <summary>
+        /// Creates a length unit from its text, e.g. "mm", "cm", "m", "in", "ft" or "yd".
+        /// </summary>
+        public static LengthPhysicalUnit Create(string text)
+        {
+            var unit = new LengthPhysicalUnit();
+            if (unit.TrySetUnit(text))
+            {
+                return unit;
+            }
+            else
+            {
+                throw new InvalidOperationException("Unsupported unit string");
+            }
+        }
+
+        internal override double ConvertFactor(PhysicalUnit targetUnit)
+        {
+            double factor1, factor2;
+            if (meterFactors.TryGetValue(this.Type, out factor1) && meterFactors.TryGetValue(targetUnit.Type, out factor2))
+            {
+                return factor1 * Math.Pow(10, this.Prefix.Exponent) / (factor2 * Math.Pow(10, targetUnit.Prefix.Exponent));
             }
             else
             {

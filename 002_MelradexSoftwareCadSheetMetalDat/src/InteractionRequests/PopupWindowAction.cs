@@ -34,7 +34,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
             set { SetValue(IsModalProperty, value); }
         }
         public static readonly DependencyProperty IsModalProperty =
-            DependencyProperty.Register("IsModal", typeof(bool), typeof(PopupWindowAction), new PropertyMetadata(null));
+            DependencyProperty.Register("IsModal", typeof(bool), typeof(PopupWindowAction), new PropertyMetadata(false));
 
 
         ///<summary>
@@ -46,7 +46,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
             set { SetValue(CenterOverAssociatedObjectProperty, value); }
         }
         public static readonly DependencyProperty CenterOverAssociatedObjectProperty =
-            DependencyProperty.Register("CenterOverAssociatedObject", typeof(bool), typeof(PopupWindowAction), new PropertyMetadata(null));
+            DependencyProperty.Register("CenterOverAssociatedObject", typeof(bool), typeof(PopupWindowAction), new PropertyMetadata(false));
 
 		/// <summary>
 		/// Wird von System.Windows.Interactivity aufgerufen

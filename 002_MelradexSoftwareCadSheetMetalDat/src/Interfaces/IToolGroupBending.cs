@@ -1,4 +1,3 @@
-using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Measurements;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

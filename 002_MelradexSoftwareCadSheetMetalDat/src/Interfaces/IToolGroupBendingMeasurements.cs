@@ -1,4 +1,3 @@
-using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Measurements;
 using System;
 using System.ComponentModel.DataAnnotations;
 

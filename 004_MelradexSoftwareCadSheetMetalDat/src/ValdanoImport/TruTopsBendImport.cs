@@ -69,7 +69,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
             selectedToolLists = null;
             var interactionRequestProvider = ServiceLocator.Current.GetInstance<IInteractionRequestProvider>();
             var l = ServiceLocator.Current.GetInstance<ILocalization>();
-            bool result = interactionRequestProvider.SqlDatabaseSelection(l.GetLocalizedMelradexMessage("i60571", "Auswahl TruTops Bend Datenbank"), "TruDBUser", "<password>", serverName =>
+            bool result = interactionRequestProvider.SqlDatabaseSelection(l.GetLocalizedMelradexMessage(60571, "Auswahl TruTops Bend Datenbank"), "TruDBUser", "<password>", serverName =>
             {
                 return serverName.Contains("VALDANO");
             }, databaseName =>
@@ -86,8 +86,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 if (hasToolLists)
                 {
                     IEnumerable<string> selectedToolListNames;
-                    bool toolListSelectionChanged = interactionRequestProvider.NameListSelection(l.GetLocalizedMelradexMessage("i60572", "Werkzeugliste auswählen"), l.GetLocalizedMelradexMessage("i60573", "Wählen Sie eine oder mehrere Werkzeuglisten für den Import aus,\noder keine um alle Werkzeuge zu importieren."),
-                        l.GetLocalizedMelradexMessage("i60574", "Werkzeugliste"), true, toolListNames, out selectedToolListNames);
+                    bool toolListSelectionChanged = interactionRequestProvider.NameListSelection(l.GetLocalizedMelradexMessage(60572, "Werkzeugliste auswählen"), l.GetLocalizedMelradexMessage(60573, "Wählen Sie eine oder mehrere Werkzeuglisten für den Import aus,\noder keine um alle Werkzeuge zu importieren."),
+                        l.GetLocalizedMelradexMessage(60574, "Werkzeugliste"), true, toolListNames, out selectedToolListNames);
                     // Cancelling the list dialog makes the whole selection fail. Choosing no lists
                     // means no filter, so selectedToolLists stays null.
                     if (toolListSelectionChanged)
@@ -131,11 +131,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
             }
             if (!string.IsNullOrEmpty(server))
             {
-                reportList.Add(localization.GetLocalizedMelradexMessage("i60575", "Import vom SQL-Server: '{0}'.", server));
+                reportList.Add(localization.GetLocalizedMelradexMessage(60575, "Import vom SQL-Server: '{0}'.", server));
             }
             if (!string.IsNullOrEmpty(database))
             {
-                reportList.Add(localization.GetLocalizedMelradexMessage("i60576", "Datenbank: '{0}'", database));
+                reportList.Add(localization.GetLocalizedMelradexMessage(60576, "Datenbank: '{0}'", database));
             }
             using (var sqlConnection = new SqlConnection(this.SourceConnectionString))
             {
@@ -149,7 +149,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                         // prefix aborts the import, through the InvalidOperationException handler.
                         if (!string.IsNullOrEmpty(this.databaseProductId) && !this.databaseProductId.StartsWith("TRUTOPS_BEND_"))
                         {
-                            var message = localization.GetLocalizedMelradexMessage("i60814", "Keine TruTops Bend Datenbank ausgewählt.");
+                            var message = localization.GetLocalizedMelradexMessage(60814, "Keine TruTops Bend Datenbank ausgewählt.");
                             throw new InvalidOperationException(message);
                         }
 
@@ -168,63 +168,63 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                         // Cancellation is checked only between steps, so a running step completes
                         // before the import stops.
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60577", "Import der Werkstoffe");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60577, "Import der Werkstoffe");
                         // The order matters. Sheets need materials, default pairs need sheets,
                         // groups and tools, CreateMachines needs tools, and tools need tool lists
                         // for filtering.
                         this.ReadAllMaterials(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60578", "Import der Bleche");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60578, "Import der Bleche");
                         this.ReadAllSheets(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60579", "Import der Werkzeuggruppen");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60579, "Import der Werkzeuggruppen");
                         this.ReadAllToolDieGroups(sqlConnection, progress);
                         this.ReadAllToolPistonGroups(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60580", "Import der Werkzeuglisten");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60580, "Import der Werkzeuglisten");
                         this.ReadAllToolLists(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60581", "Import der Werkzeuge");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60581, "Import der Werkzeuge");
                         this.ReadAllToolDies(sqlConnection, progress);
                         this.ReadAllToolPistons(sqlConnection, progress);
                         this.ReadAllZBendTools(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60582", "Erzeugen der Maschinen und Werkzeuglisten");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60582, "Erzeugen der Maschinen und Werkzeuglisten");
                         this.CreateMachines(progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60583", "Erzeugen der Vorzugswerkzeugpaare");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60583, "Erzeugen der Vorzugswerkzeugpaare");
                         this.CreateDefaultToolPairs(progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60584", "Import der Verkürzungsdaten");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60584, "Import der Verkürzungsdaten");
                         this.ReadAllToolGroupBendingMeasurements(sqlConnection, progress);
 
                         progress.CancellationToken.ThrowIfCancellationRequested();
-                        progress.Message = localization.GetLocalizedMelradexMessage("i60561", "Die Daten werden gespeichert. Bitte warten...");
+                        progress.Message = localization.GetLocalizedMelradexMessage(60561, "Die Daten werden gespeichert. Bitte warten...");
                         TargetRepository.SaveChanges();
 
-                        reportList.Add(localization.GetLocalizedMelradexMessage("i60585", "Daten erfolgreich importiert."));
+                        reportList.Add(localization.GetLocalizedMelradexMessage(60585, "Daten erfolgreich importiert."));
                         progress.Current = progress.Maximum;
                         System.Threading.Thread.Sleep(100);
                     }
                 }
                 catch(OperationCanceledException)
                 {
-                    reportList.Add(localization.GetLocalizedMelradexMessage("i60565", "Der Import wurde abgebrochen."));
+                    reportList.Add(localization.GetLocalizedMelradexMessage(60565, "Der Import wurde abgebrochen."));
                     // On cancel or error, the in-memory repository is recreated so that none of
                     // the partial additions are kept. Other exception types are not caught here.
                     this.Undo();
-                    reportList.Add(localization.GetLocalizedMelradexMessage("i60564", "Es wurden keine Daten importiert."));
+                    reportList.Add(localization.GetLocalizedMelradexMessage(60564, "Es wurden keine Daten importiert."));
                 }
                 catch (InvalidOperationException ioex)
                 {
-                    reportList.Add(localization.GetLocalizedMelradexMessage("i60586", "Es ist ein Fehler aufgetreten."));
+                    reportList.Add(localization.GetLocalizedMelradexMessage(60586, "Es ist ein Fehler aufgetreten."));
                     if (!string.IsNullOrEmpty(ioex.Message))
                     {
                         reportList.Add(ioex.Message);                        
@@ -233,7 +233,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 }
                 catch (SqlException sex)
                 {
-                    reportList.Add(localization.GetLocalizedMelradexMessage("i60586", "Es ist ein Fehler aufgetreten."));
+                    reportList.Add(localization.GetLocalizedMelradexMessage(60586, "Es ist ein Fehler aufgetreten."));
                     if(!string.IsNullOrEmpty(sex.Message))
                     {
                         reportList.Add(sex.Message);                        
@@ -354,7 +354,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                                     this.minorDBVersion = int.Parse(splitVersion[1]);
 
                                     readVersion = true;
-                                    reportList.Add(localization.GetLocalizedMelradexMessage("i60587", "Datenbankversion: '{0}'", versionStr));
+                                    reportList.Add(localization.GetLocalizedMelradexMessage(60587, "Datenbankversion: '{0}'", versionStr));
                                 }
                             }
                         }
@@ -375,9 +375,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                                 this.databaseUnitSystem = UnitSystemFlags.Metric;
                             }
                             var unitSystemDescription = (this.databaseUnitSystem == UnitSystemFlags.Metric)
-                                    ? localization.GetLocalizedMelradexMessage("i60588", "Metrisch")
-                                    : localization.GetLocalizedMelradexMessage("i60589", "Imperial");
-                            reportList.Add(localization.GetLocalizedMelradexMessage("i60590", "Datenbankeinheitensystem: '{0}'", unitSystemDescription));
+                                    ? localization.GetLocalizedMelradexMessage(60588, "Metrisch")
+                                    : localization.GetLocalizedMelradexMessage(60589, "Imperial");
+                            reportList.Add(localization.GetLocalizedMelradexMessage(60590, "Datenbankeinheitensystem: '{0}'", unitSystemDescription));
 
                             // find product-key
                             int startIndex = versionBemerkung.IndexOf("#P:");
@@ -390,7 +390,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                                 remainingString = remainingString.TrimEnd('.');
                                 remainingString = remainingString.TrimEnd();
                                 this.databaseProductId = remainingString;
-                                reportList.Add(localization.GetLocalizedMelradexMessage("i60815", "Datenbankproduktkennung: '{0}'", remainingString));
+                                reportList.Add(localization.GetLocalizedMelradexMessage(60815, "Datenbankproduktkennung: '{0}'", remainingString));
                             }                            
                         }
                     }    
@@ -559,7 +559,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
         {
             var coatingDefinition = TargetRepository.GetAttributeDefinition(MelradexAttributeDefinitionType.Coating);
             var foilTypeDefinition = TargetRepository.GetAttributeDefinition(MelradexAttributeDefinitionType.FoilType);
-            var scratchFreeDefinition = TargetRepository.GetAttributeDefinition(MelradexAttributeDefinitionType.IsScratchFree);
+            var scratchFreeDefinition = TargetRepository.GetAttributeDefinition(MelradexAttributeDefinitionType.ScratchFree);
             
             // Sheet attributes cannot be set without these definitions, so the import aborts with
             // an error.
@@ -686,27 +686,27 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 case "0": return UnitSystemFlags.Metric;
                 case "1": return UnitSystemFlags.Imperial;
                 // Anything other than "0" or "1", including empty, means unit independent.
-                default: return UnitSystemFlags.UnitIndependent;
+                default: return UnitSystemFlags.All;
                     
             }
         }
 
         private static FoilType ConvertTruTopsFoiling(string foil)
         {
-            // Unknown or non-numeric codes fall back to PaperAlone. Code 10 means no foil.
-            var result = FoilType.PaperAlone;
+            // The FoilType values are the TruTops codes; unknown or non-numeric codes fall back to None.
+            var result = FoilType.None;
             var foilInt = 0;
             if(int.TryParse(foil, out foilInt))
             {
                 switch(foilInt)
                 {
-                    case 0: result = FoilType.PaperAlone; break;
-                    case 1: result = FoilType.FilmAlone; break;
-                    case 2: result = FoilType.FilmPaperSubsequent; break;
-                    case 5: result = FoilType.PVCFlat; break;
-                    case 6: result = FoilType.PVCStructure; break;
-                    case 9: result = FoilType.ThreeLayers; break;
-                    case 10: result = FoilType.None; break;
+                    case 0: result = FoilType.None; break;
+                    case 1: result = FoilType.OneSidedLaser; break;
+                    case 2: result = FoilType.TwoSidedLaser; break;
+                    case 5: result = FoilType.OneSidedVaporize; break;
+                    case 6: result = FoilType.TwoSidedVaporize; break;
+                    case 9: result = FoilType.OneSidedPoint; break;
+                    case 10: result = FoilType.TwoSidedPoint; break;
                 }
             }
             return result;
@@ -714,19 +714,19 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
         private static Coating ConvertTruTopsCoating(string coat)
         {
-            // Unknown or non-numeric codes fall back to Bare.
-            var result = Coating.Bare;
+            // The Coating values are the TruTops codes; unknown or non-numeric codes fall back to None.
+            var result = Coating.None;
             var coatInt = 0;
             if (int.TryParse(coat, out coatInt))
             {
                 switch (coatInt)
                 {
-                    case 0: result = Coating.Bare; break;
-                    case 1: result = Coating.CoatedOneSide; break;
-                    case 2: result = Coating.CoatedBothSides; break;
-                    case 3: result = Coating.CoatRolled; break;
-                    case 4: result = Coating.CoatHammered; break;
-                    case 8: result = Coating.CoatAllAround; break;
+                    case 0: result = Coating.None; break;
+                    case 1: result = Coating.Electrogalvanized; break;
+                    case 2: result = Coating.HotGalvanized; break;
+                    case 3: result = Coating.Galvanized; break;
+                    case 4: result = Coating.Primered; break;
+                    case 8: result = Coating.Oxidized; break;
                 }
             }
             return result;
@@ -873,7 +873,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                         var toolDieId = reader["Typ"].ToString();
                         var toolDieGroupId = reader["GruppeID"].ToString();
-                        this.AddToolDie(toolDieId, BendToolType.Acb, toolDieGroupId);
+                        this.AddToolDie(toolDieId, BendToolType.NormalBend, toolDieGroupId);
                     }
                 }
             }
@@ -890,7 +890,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                         var toolDieId = reader["Typ"].ToString();
                         var toolDieGroupId = reader["GruppeID"].ToString();
-                        this.AddToolDie(toolDieId, BendToolType.Emb, toolDieGroupId);
+                        this.AddToolDie(toolDieId, BendToolType.WingBend, toolDieGroupId);
                     }
                 }
             }
@@ -907,7 +907,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                         var toolDieId = reader["Typ"].ToString();
                         var toolDieGroupId = reader["GruppeID"].ToString();
-                        this.AddToolDie(toolDieId, BendToolType.EwbCompatible, toolDieGroupId);
+                        this.AddToolDie(toolDieId, BendToolType.SwingFolding, toolDieGroupId);
                     }
                 }
             }
@@ -987,7 +987,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                         var toolPistonId = reader["Typ"].ToString();
                         var toolPistonGroupId = reader["GruppeID"].ToString();
-                        this.AddToolPiston(toolPistonId, BendToolType.Acb, toolPistonGroupId);
+                        this.AddToolPiston(toolPistonId, BendToolType.NormalBend, toolPistonGroupId);
                     }
                 }
             }
@@ -1004,7 +1004,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                         var toolPistonId = reader["Typ"].ToString();
                         var toolPistonGroupId = reader["GruppeID"].ToString();
-                        this.AddToolPiston(toolPistonId, BendToolType.EjotCompatible, toolPistonGroupId);
+                        this.AddToolPiston(toolPistonId, BendToolType.ShaftBend, toolPistonGroupId);
                     }
                 }
             }                       
@@ -1030,11 +1030,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                         // is ignored.
                         if(string.Equals(toolLagerId, "13", StringComparison.InvariantCulture))
                         {
-                            this.AddToolPiston(toolId, BendToolType.ZBending, toolGroupId);
+                            this.AddToolPiston(toolId, BendToolType.ZBend, toolGroupId);
                         }
                         if(string.Equals(toolLagerId, "14", StringComparison.InvariantCulture))
                         {
-                            this.AddToolDie(toolId, BendToolType.ZBending, toolGroupId);
+                            this.AddToolDie(toolId, BendToolType.ZBend, toolGroupId);
                         }
                     }
                 }
@@ -1109,7 +1109,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 var allToolIds = new HashSet<string>();
                 allToolIds.UnionWith(importedToolDies.Keys);
                 allToolIds.UnionWith(importedToolPistons.Keys);
-                readToolLists.Add(localization.GetLocalizedMelradexMessage("i60591", "VALDANO Import"), allToolIds);
+                readToolLists.Add(localization.GetLocalizedMelradexMessage(60591, "VALDANO Import"), allToolIds);
             }
 
             foreach(var machineToolKeyValue in readToolLists)

@@ -229,7 +229,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
       });
     }
 
-    public bool Confirmation(string confirmationText, ConfirmationType confirmationType = ConfirmationType.OkButton)
+    public bool Confirmation(string confirmationText, ConfirmationType confirmationType = ConfirmationType.OkCancel)
     {
       bool confirmed = false;
       var confirmationViewModel = new ConfirmationViewModel()
@@ -240,12 +240,12 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 
       confirmationInteractionRequest.Raise(new Notification { Content = confirmationViewModel, Title = Localization.GetLocalizedMelradexMessage(60415, "Bestätigen") }, notification =>
       {
-        confirmed = (notification.Content as ConfirmationViewModel).Result == PopupWindowViewModelBase.DialogResult.Yes;
+        confirmed = (notification.Content as ConfirmationViewModel).Result is PopupWindowViewModelBase.DialogResult.Ok or PopupWindowViewModelBase.DialogResult.Yes;
       });
       return confirmed;
     }
 
-    public bool DiscardOrSaveConfirmation(string confirmationText, out bool saveConfirmed, SaveConfirmationType confirmationType = SaveConfirmationType.DiscardOrSaveButton)
+    public bool DiscardOrSaveConfirmation(string confirmationText, out bool saveConfirmed, SaveConfirmationType confirmationType = SaveConfirmationType.SaveDiscardCancel)
     {
       bool confirmed = false;
       bool isSaveConfirmed = false;
@@ -439,7 +439,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         bool isSaveConfirmed;
         // Dismissing the dialog without picking activate or discard counts as unconfirmed and
         // keeps the window open.
-        if (!DiscardOrSaveConfirmation(Localization.GetLocalizedMelradexMessage(60417, "Soll die geänderte Datenbank aktiviert oder verworfen werden."), out isSaveConfirmed, SaveConfirmationType.ActivateOrDiscardButton))
+        if (!DiscardOrSaveConfirmation(Localization.GetLocalizedMelradexMessage(60417, "Soll die geänderte Datenbank aktiviert oder verworfen werden."), out isSaveConfirmed, SaveConfirmationType.ActivateDiscardCancel))
           return false;
         // Activate maps to the Save result. ClosingAction reads this flag later, so
         // CanClosingAction has to run before it.
@@ -570,14 +570,14 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 
     private void ClearDatabaseAction()
     {
-      // Nothing happens unless the user answers Yes.
-      if (Confirmation(Localization.GetLocalizedMelradexMessage(60424, "Wollen Sie wirklich alle Daten löschen?"), ConfirmationType.YesNoButton))
+      // Nothing happens unless the user confirms.
+      if (Confirmation(Localization.GetLocalizedMelradexMessage(60424, "Wollen Sie wirklich alle Daten löschen?"), ConfirmationType.YesNo))
       {
         ServiceLocator.Current.GetInstance<IBusyState>().SetBusy();
         // Open content is told to close before the repository is recreated, so no view keeps
         // working on data that is being replaced. Unlike the imports, this close request carries
         // no veto check.
-        var closeContentEvent = new CloseContentEventArgs(CloseContentRequest.CloseContent);
+        var closeContentEvent = new CloseContentEventArgs(CloseContentRequest.Immediately);
         var eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
         eventAggregator.GetEvent<CloseContentEvent>().Publish(closeContentEvent);
         var repository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");

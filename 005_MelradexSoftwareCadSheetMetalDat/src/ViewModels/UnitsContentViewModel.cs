@@ -105,7 +105,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                     this.imperialLengthUnit = this.availableImperialLengthUnits.Keys.First();
                 }
             }
-            else if (ApplicationSettings.UnitSystemType == global::Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.UnitSystemFlags.MetricAndImperial)
+            else if (ApplicationSettings.UnitSystemType == global::Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.UnitSystemFlags.All)
             {
                 // With this strategy LengthUnit and AvailableLengthUnits throw, so metric or
                 // imperial must be chosen before they are read or OK is pressed.
@@ -421,13 +421,13 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                 IRepository repository =
                     ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
 
-                // Set before ConfigurationsCleared is published, so handlers that read the
+                // Set before the close request is published, so handlers that read the
                 // repository see the new system.
                 repository.AllowedUnitSystem = ApplicationSettings.UnitSystemType;
 
                 // Published only when the unit system changed. Open configurations are then
                 // cleared.
-                CloseContentEventArgs eventArgs = new CloseContentEventArgs(CloseContentRequest.ConfigurationsCleared);
+                CloseContentEventArgs eventArgs = new CloseContentEventArgs(CloseContentRequest.Immediately);
                 eventAggregator.GetEvent<CloseContentEvent>().Publish(eventArgs);
             }
 
@@ -620,7 +620,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             /// </summary>
             public UnitSystemFlags UnitSystem
             {
-                get { return UnitSystemFlags.MetricAndImperial; }
+                get { return UnitSystemFlags.All; }
             }
 
             /// <summary>

@@ -521,7 +521,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
 				break;
 				case 27: // vergleich -> expr >= expr
 				{
-                    CurrentSemanticValue.bval = (ValueStack[ValueStack.Depth - 3].dval - ValueStack[ValueStack.Depth - 1].dval) >= (double)linearTolerance && linearTolerance != null;
+                    CurrentSemanticValue.bval = (ValueStack[ValueStack.Depth - 3].dval - ValueStack[ValueStack.Depth - 1].dval) >= -(double)linearTolerance && linearTolerance != null;
 				}
 				break;
 				case 28: // vergleich -> expr == expr
@@ -531,7 +531,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
 				break;
 				case 29: // vergleich -> expr <= expr
 				{
-					CurrentSemanticValue.bval = ( ValueStack[ValueStack.Depth-1].dval - ValueStack[ValueStack.Depth-3].dval ) >= (double)linearTolerance && linearTolerance != null;
+					CurrentSemanticValue.bval = ( ValueStack[ValueStack.Depth-1].dval - ValueStack[ValueStack.Depth-3].dval ) >= -(double)linearTolerance && linearTolerance != null;
 				}
 				break;
 				case 30: // vergleich -> expr < expr

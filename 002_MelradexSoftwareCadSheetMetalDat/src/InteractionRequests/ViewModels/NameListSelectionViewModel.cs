@@ -2,7 +2,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
 {
     using Microsoft.Practices.Prism.Commands;
     using CommonServiceLocator;
-    using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Extensions;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps;
     using System.Collections.Generic;

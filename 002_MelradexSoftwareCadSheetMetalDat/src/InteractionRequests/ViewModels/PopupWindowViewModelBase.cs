@@ -80,6 +80,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
 
         public virtual DialogResult Result { get; set; }
 
+        public DelegateCommand OkCommand { get { return this.okCommand; } }
+        public DelegateCommand CancelCommand { get { return this.cancelCommand; } }
+
         public ICommand ClosedCommand { get { return this.closedCommand; } }
         public ICommand ClosingCommand { get { return this.closingCommand; } }
         public ICommand CancelClosingCommand { get { return this.cancelClosingCommand; } }
