@@ -448,7 +448,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         }
 
         /// <summary>
-        /// Restores the state from before the operation when it returns false or throws.
+        /// Commits with SaveChanges when the operation returns true; restores the state from before
+        /// the operation when it returns false or throws.
         /// </summary>
         public bool DoTransaction(Func<bool> operation)
         {
@@ -464,6 +465,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
                 {
                     Merge(Deserialize(image));
                 }
+            }
+
+            if (committed)
+            {
+                SaveChanges();
             }
 
             return committed;

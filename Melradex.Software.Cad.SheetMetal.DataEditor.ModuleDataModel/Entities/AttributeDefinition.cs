@@ -80,10 +80,5 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             sheet.AttributeValues[this] = value;
             return true;
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 }

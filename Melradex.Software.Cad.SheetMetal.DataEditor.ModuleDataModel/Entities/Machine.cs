@@ -79,11 +79,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             return CopyEntity<Machine>();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         internal override IEnumerable<SheetMetalEntity> Dependents()
         {
             return machineBendings.Concat<object>(formulas).Concat(defaultToolPairs).Cast<SheetMetalEntity>();

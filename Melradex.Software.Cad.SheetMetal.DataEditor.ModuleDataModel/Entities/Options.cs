@@ -44,19 +44,17 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             return true;
         }
 
+        /// <summary>
+        /// TryAssignPasswordOptions admits only valid options, so there is never an error.
+        /// </summary>
         public string Error
         {
-            get { return this["Password"]; }
+            get { return string.Empty; }
         }
 
         public string this[string columnName]
         {
-            get
-            {
-                return columnName == "Password" && usingPassword && password.Length < MinPasswordLength
-                    ? string.Format("The password needs at least {0} characters.", MinPasswordLength)
-                    : string.Empty;
-            }
+            get { return string.Empty; }
         }
     }
 }

@@ -139,14 +139,16 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         }
 
         /// <summary>
-        /// Rates each tool group bending by its measured production radius at the angle.
+        /// Rates each tool group bending by its production radius at the angle, taken from the
+        /// measurements nearest to targetRadius.
         /// </summary>
         public ICollection<IToolGroupBending> GetBestToolGroupBendings(double inclusiveAngle, double targetRadius, double linearEps, out double minRadiusDeviation)
         {
             return Interpolation.Best(toolGroupBendings, bending =>
             {
-                double radius;
-                return bending.TryGetProductionRadius(inclusiveAngle, null, out radius) ? Math.Abs(radius - targetRadius) : double.NaN;
+                double shortening, radius, lowerAngle, greaterAngle;
+                return ((ToolGroupBending)bending).TryInterpolate(inclusiveAngle, targetRadius, Precisions.PrecisionDoubleType, out shortening, out radius, out lowerAngle, out greaterAngle)
+                    ? Math.Abs(radius - targetRadius) : double.NaN;
             }, linearEps, out minRadiusDeviation);
         }
 
@@ -157,11 +159,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         {
             return defaultToolPairs.Where(pair => pair.Machine == null || pair.Machine.Name == machineName)
                 .Select(pair => pair.GetToolPair(this, pair.Machine)).ToList();
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
 
         internal override IEnumerable<SheetMetalEntity> Dependents()

@@ -184,7 +184,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             return measurements.Concat<object>(toolGroupBendings).Cast<SheetMetalEntity>();
         }
 
-        private bool TryInterpolate(double inclusiveAngle, double targetRadius, double angularEps, out double shortening, out double productionRadius, out double usedLowerAngle, out double usedGreaterAngle)
+        /// <summary>
+        /// Interpolates over the inclusive angle; at each measured angle the bend whose radius is
+        /// nearest to targetRadius counts (the first one when targetRadius is NaN).
+        /// </summary>
+        internal bool TryInterpolate(double inclusiveAngle, double targetRadius, double angularEps, out double shortening, out double productionRadius, out double usedLowerAngle, out double usedGreaterAngle)
         {
             var rows = measurements.GroupBy(m => m.InclusiveAngle)
                 .Select(group => group.OrderBy(m => double.IsNaN(targetRadius) ? 0 : Math.Abs(m.ProductionRadius - targetRadius)).First());

@@ -45,11 +45,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             get { return defaultToolPairs; }
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         internal override IEnumerable<SheetMetalEntity> Dependents()
         {
             return defaultToolPairs.Cast<SheetMetalEntity>();
@@ -139,11 +134,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         public ObservableCollection<IFormulary> Formulas
         {
             get { return formulas; }
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
 
         internal override IEnumerable<SheetMetalEntity> Dependents()
@@ -246,11 +236,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         public ObservableCollection<IMachine> Machines
         {
             get { return machines; }
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
     }
 

@@ -112,6 +112,10 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel.Tests
             var toolGroupBending = CreateToolGroupBending(60, 1.5, 4.0, 120, 2.5, 3.0);
             Assert.Same(toolGroupBending, sheet.GetBestToolGroupBendings(90, 2.5, 0.01, out deviation).Single());
             Assert.Equal(0.5, deviation, 10);
+            repository.CreateToolGroupBendingMeasurements(toolGroupBending, 90, 1.0, 3.5);
+            repository.CreateToolGroupBendingMeasurements(toolGroupBending, 90, 2.5, 3.5);
+            sheet.GetBestToolGroupBendings(90, 2.5, 0.01, out deviation);
+            Assert.Equal(0.0, deviation, 10);
         }
 
         [Fact]

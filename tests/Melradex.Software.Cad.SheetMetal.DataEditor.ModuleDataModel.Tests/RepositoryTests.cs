@@ -152,6 +152,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel.Tests
                 return true;
             }));
             Assert.Equal("Kept", material.Name);
+            Assert.Equal("Kept", database.Reopen().GetMaterials().Single().Name);
         }
 
         [Fact]
