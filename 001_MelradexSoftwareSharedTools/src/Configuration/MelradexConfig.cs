@@ -18,7 +18,6 @@ namespace Melradex.Software.Shared.Tools.Configuration
         /// <summary>
         /// The configuration used when no file can be read; null means none.
         /// </summary>
-        [XmlIgnore()]
         public abstract T Default { get; }
 
         /// <summary>

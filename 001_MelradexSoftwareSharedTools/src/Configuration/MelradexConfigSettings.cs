@@ -5,15 +5,9 @@ namespace Melradex.Software.Shared.Tools.Configuration
     /// </summary>
     public static class MelradexConfigSettings
     {
-        private static string configBasePath = string.Empty;
-
         /// <summary>
         /// The folder against which relative configuration file names are resolved.
         /// </summary>
-        public static string ConfigBasePath
-        {
-            get { return configBasePath; }
-            set { configBasePath = value ?? string.Empty; }
-        }
+        public static string ConfigBasePath { get; set; } = string.Empty;
     }
 }

@@ -240,7 +240,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 
       confirmationInteractionRequest.Raise(new Notification { Content = confirmationViewModel, Title = Localization.GetLocalizedMelradexMessage(60415, "Bestätigen") }, notification =>
       {
-        confirmed = (notification.Content as ConfirmationViewModel).Result is PopupWindowViewModelBase.DialogResult.Ok or PopupWindowViewModelBase.DialogResult.Yes;
+        confirmed = (notification.Content as ConfirmationViewModel).Result == PopupWindowViewModelBase.DialogResult.Ok;
       });
       return confirmed;
     }

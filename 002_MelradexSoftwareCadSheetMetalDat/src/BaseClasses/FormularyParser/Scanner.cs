@@ -32,7 +32,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
 
     internal string SyntaxError { get; private set; }
 
-    public override LexLocation yylloc { get; set; }
+    internal LexLocation yylloc { get; private set; }
 
     public override int yylex()
     {

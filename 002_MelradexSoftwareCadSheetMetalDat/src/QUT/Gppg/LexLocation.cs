@@ -7,10 +7,6 @@ namespace QUT.Gppg {
     public int StartColumn { get; }
     public int EndColumn { get; }
 
-    public LexLocation()
-    {
-    }
-
     public LexLocation(int startColumn, int endColumn)
     {
       StartColumn = startColumn;

@@ -7,16 +7,8 @@ namespace QUT.Gppg {
   /// </summary>
   internal abstract class ShiftReduceParser<TValue, TSpan> where TSpan : IMerge<TSpan>
   {
-    /// <summary>
-    /// Shifts a real token must make after a recovery before a new syntax error is reported.
-    /// </summary>
-    private const int ShiftsToRecover = 3;
-
     private State[] states;
     private Rule[] rules;
-    private int errorToken;
-    private int endOfFileToken;
-    private int shiftsSinceError;
     private PushdownPrefixState<State> stateStack;
 
     /// <summary>
@@ -38,10 +30,11 @@ namespace QUT.Gppg {
 
     protected abstract string TerminalToString(int terminal);
 
+    /// <summary>
+    /// The error and end tokens matter only to error recovery, which this driver does not do.
+    /// </summary>
     protected void InitSpecialTokens(int err, int end)
     {
-      errorToken = err;
-      endOfFileToken = end;
     }
 
     protected void InitStates(State[] states)
@@ -70,11 +63,10 @@ namespace QUT.Gppg {
     }
 
     /// <summary>
-    /// Ends error recovery, so the next syntax error is reported again.
+    /// Ends error recovery; a syntax error ends the parse here, so there is none to end.
     /// </summary>
     protected void yyerrok()
     {
-      shiftsSinceError = ShiftsToRecover;
     }
 
     protected static string CharToString(char c)
@@ -84,7 +76,7 @@ namespace QUT.Gppg {
 
     /// <summary>
     /// Parses the scanner's tokens. True when the input is accepted, false on YYAbort or on a
-    /// syntax error that no error rule recovers.
+    /// syntax error, which is reported to the scanner.
     /// </summary>
     public bool Parse()
     {
@@ -93,7 +85,6 @@ namespace QUT.Gppg {
       ValueStack = new PushdownPrefixState<TValue>();
       stateStack.Push(states[0]);
       ValueStack.Push(default(TValue));
-      shiftsSinceError = ShiftsToRecover;
       int next = 0;
       try
       {
@@ -106,7 +97,10 @@ namespace QUT.Gppg {
             if (next == 0)
               next = Scanner.yylex();
             if (!top.ParserTable.TryGetValue(next, out action))
-              action = 0;
+            {
+              Scanner.yyerror("unexpected {0}", TerminalToString(next));
+              return false;
+            }
           }
 
           if (action > 0)
@@ -114,20 +108,14 @@ namespace QUT.Gppg {
             stateStack.Push(states[action]);
             ValueStack.Push(Scanner.yylval);
             next = 0;
-            if (shiftsSinceError < ShiftsToRecover)
-              shiftsSinceError++;
           }
           else if (action == -1)
           {
             return true;
           }
-          else if (action < 0)
+          else
           {
             Reduce(-action);
-          }
-          else if (!Recover(ref next))
-          {
-            return false;
           }
         }
       }
@@ -147,38 +135,6 @@ namespace QUT.Gppg {
       ValueStack.Pop(length);
       stateStack.Push(states[stateStack.Top.Goto[rule.LeftHandSide]]);
       ValueStack.Push(CurrentSemanticValue);
-    }
-
-    /// <summary>
-    /// Reports the error (unless still recovering from the last one), then pops to the nearest
-    /// state that shifts the error token and shifts it. A token that fails right after that is
-    /// dropped. False when no state takes the error token or the input ends.
-    /// </summary>
-    private bool Recover(ref int next)
-    {
-      if (shiftsSinceError == 0)
-      {
-        if (next == endOfFileToken)
-          return false;
-        next = 0;
-        return true;
-      }
-
-      if (shiftsSinceError == ShiftsToRecover)
-        Scanner.yyerror("unexpected {0}", TerminalToString(next));
-      int target;
-      while (stateStack.Top.ParserTable == null || !stateStack.Top.ParserTable.TryGetValue(errorToken, out target) || target <= 0)
-      {
-        if (stateStack.Depth == 1)
-          return false;
-        stateStack.Pop(1);
-        ValueStack.Pop(1);
-      }
-
-      stateStack.Push(states[target]);
-      ValueStack.Push(default(TValue));
-      shiftsSinceError = 0;
-      return true;
     }
 
     private class AbortException : Exception

@@ -5,34 +5,21 @@ namespace Melradex.Software.Shared.Cad.Common.Localization
     using System.IO;
 
     /// <summary>
-    /// Gives the text of a message id. Without a readable message catalogue the fallback text is
+    /// Gives the text of a message id. No message catalogue is ever read, so the fallback text is
     /// used, formatted with its arguments.
     /// </summary>
     public class LocalizationProvider
     {
-        private static LocalizationProvider current = new LocalizationProvider(null);
-
-        private readonly MessagesProvider messagesProvider;
-
-        private LocalizationProvider(MessagesProvider messagesProvider)
-        {
-            this.messagesProvider = messagesProvider;
-        }
-
         /// <summary>
-        /// Gets the provider that serves every caller; it exists before any catalogue is read.
+        /// Gets the provider that serves every caller.
         /// </summary>
-        public static LocalizationProvider Current
-        {
-            get { return current; }
-        }
+        public static LocalizationProvider Current { get; } = new LocalizationProvider();
 
         /// <summary>
-        /// Installs a provider for the given messages as the current one.
+        /// Would install the given messages; as no catalogue is read there are none, and Current stays.
         /// </summary>
         public static void Create(MessagesProvider messagesProvider)
         {
-            current = new LocalizationProvider(messagesProvider);
         }
 
         public string GetLocalizedMelradexMessage(int messageId, string message, params object[] args)
@@ -48,10 +35,7 @@ namespace Melradex.Software.Shared.Cad.Common.Localization
     {
         public MessagesProvider(MelradexMessageCatalog messageCatalog)
         {
-            this.MessageCatalog = messageCatalog;
         }
-
-        public MelradexMessageCatalog MessageCatalog { get; private set; }
     }
 
     /// <summary>
