@@ -9,6 +9,10 @@ using Xunit;
 
 namespace Melradex.Software.Shared.Tools.Tests
 {
+    /// <summary>
+    /// Mono's WinForms is not safe for two UI threads at once: the WinForms tests run one after another.
+    /// </summary>
+    [Collection("WinForms")]
     public class NotifyIconTests
     {
         [Fact]

@@ -13,8 +13,9 @@ namespace Melradex.Software.Shared.Tools.Tests
 {
     /// <summary>
     /// The updaters activate files in the current directory, so each test runs in its own program
-    /// folder; the tests of this class run one after another.
+    /// folder; they run one after another, and not beside the other WinForms tests.
     /// </summary>
+    [Collection("WinForms")]
     public class UpdaterTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "melradex-update-" + Guid.NewGuid().ToString("N"));
