@@ -9,7 +9,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
 {
     /// <summary>
     /// Registers the data model: one repository for each name in DataContextNames, each built on
-    /// the registered IDatabaseConnectionProvider when it is first resolved.
+    /// the registered IDatabaseConnectionProvider when it is first resolved, and the CAD side's
+    /// ISheetMetalInterface on the SheetMetalInterface repository.
     /// </summary>
     public class ModuleDataModel : IModule
     {
@@ -26,6 +27,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             {
                 container.RegisterFactory<IRepository>(name, c => new Repository(c.Resolve<IDatabaseConnectionProvider>()), new ContainerControlledLifetimeManager());
             }
+
+            container.RegisterFactory<ISheetMetalInterface>(c => new SheetMetalInterface(c.Resolve<IRepository>(DataContextNames.SheetMetalInterface)), new ContainerControlledLifetimeManager());
 
             if (container.IsRegistered<ILoggerFacade>())
             {

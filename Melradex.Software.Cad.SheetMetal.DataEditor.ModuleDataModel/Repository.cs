@@ -398,10 +398,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
 
         /// <summary>
         /// Reads the database file again; the objects keep their identity, unsaved changes are lost.
+        /// An empty (0-byte) file is read as a missing one.
         /// </summary>
         public void RecreateInMemory()
         {
-            storedImage = File.Exists(DatabaseFileName) ? File.ReadAllBytes(DatabaseFileName) : Serialize(CreateEmptyDatabase());
+            storedImage = File.Exists(DatabaseFileName) && new FileInfo(DatabaseFileName).Length > 0 ? File.ReadAllBytes(DatabaseFileName) : Serialize(CreateEmptyDatabase());
             Merge(Deserialize(storedImage));
             storedFingerprints = entities.ToDictionary(entity => entity.Id, entity => entity.Fingerprint());
         }

@@ -41,10 +41,18 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         /// </summary>
         internal static IList<double> DistinctSorted(IEnumerable<double> values)
         {
+            return DistinctSorted(values, Precisions.PrecisionDoubleType);
+        }
+
+        /// <summary>
+        /// Sorted values; a value within eps of the last one kept counts once.
+        /// </summary>
+        internal static IList<double> DistinctSorted(IEnumerable<double> values, double eps)
+        {
             var result = new List<double>();
             foreach (var value in values.OrderBy(value => value))
             {
-                if (result.Count == 0 || value - result[result.Count - 1] > Precisions.PrecisionDoubleType)
+                if (result.Count == 0 || value - result[result.Count - 1] > eps)
                 {
                     result.Add(value);
                 }

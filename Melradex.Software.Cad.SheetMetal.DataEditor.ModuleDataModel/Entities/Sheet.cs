@@ -166,7 +166,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             return toolGroupBendings.Concat<object>(machineBendings).Concat(defaultToolPairs).Cast<SheetMetalEntity>();
         }
 
-        private static bool Matches<TGroup>(TGroup group, string name, bool searchGroupsOnly, Func<TGroup, IEnumerable<ITool>> tools)
+        internal static bool Matches<TGroup>(TGroup group, string name, bool searchGroupsOnly, Func<TGroup, IEnumerable<ITool>> tools)
             where TGroup : class, IHasName
         {
             return name == null

@@ -17,6 +17,14 @@ namespace System.Windows.Interactivity
         }
 
         protected abstract void Invoke(object parameter);
+
+        /// <summary>
+        /// Lets the trigger that holds the action invoke it.
+        /// </summary>
+        internal void CallInvoke(object parameter)
+        {
+            this.Invoke(parameter);
+        }
     }
 
     /// <summary>

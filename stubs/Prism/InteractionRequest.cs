@@ -1,5 +1,7 @@
 // Stands in for Prism 5 (Microsoft.Practices.Prism.Interactivity.InteractionRequest): requests a view answers, e.g. with a popup.
 using System;
+using System.Windows;
+using TriggerBase = System.Windows.Interactivity.TriggerBase;
 
 namespace Microsoft.Practices.Prism.Interactivity.InteractionRequest
 {
@@ -52,6 +54,41 @@ namespace Microsoft.Practices.Prism.Interactivity.InteractionRequest
             {
                 handler(this, new InteractionRequestedEventArgs(context, () => { if (callback != null) callback(context); }));
             }
+        }
+    }
+
+    /// <summary>
+    /// Invokes its actions, e.g. a popup, with the arguments of each Raised of the request it is
+    /// bound to.
+    /// </summary>
+    public class InteractionRequestTrigger : TriggerBase
+    {
+        public static readonly DependencyProperty SourceObjectProperty = DependencyProperty.Register(
+            "SourceObject", typeof(IInteractionRequest), typeof(InteractionRequestTrigger), new PropertyMetadata(null, OnSourceObjectChanged));
+
+        public IInteractionRequest SourceObject
+        {
+            get { return (IInteractionRequest)this.GetValue(SourceObjectProperty); }
+            set { this.SetValue(SourceObjectProperty, value); }
+        }
+
+        private static void OnSourceObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var trigger = (InteractionRequestTrigger)d;
+            if (e.OldValue != null)
+            {
+                ((IInteractionRequest)e.OldValue).Raised -= trigger.OnRaised;
+            }
+
+            if (e.NewValue != null)
+            {
+                ((IInteractionRequest)e.NewValue).Raised += trigger.OnRaised;
+            }
+        }
+
+        private void OnRaised(object sender, InteractionRequestedEventArgs e)
+        {
+            this.InvokeActions(e);
         }
     }
 }

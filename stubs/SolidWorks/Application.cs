@@ -115,6 +115,7 @@ namespace SolidWorks.StandIn
         /// <summary>The stand-in has no window: 0, the desktop.</summary>
         public long GetHWnd() { return 0; }
         public string RevisionNumber() { return _revision; }
+        internal int MajorRevision { get { return int.Parse(_revision.Split('.')[0], CultureInfo.InvariantCulture); } }
 
         public int SendMsgToUser2(string message, int icon, int buttons)
         {

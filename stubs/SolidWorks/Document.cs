@@ -28,6 +28,8 @@ namespace SolidWorks.StandIn
         /// <summary>Loaded only as the model of a component, not opened by itself.</summary>
         internal bool Reference;
         internal string FullPath;
+        /// <summary>The major revision that saved the document; 0: the running one.</summary>
+        public int Version;
         bool _dirty, _needsRebuild, _recordingUndo;
 
         protected SwDocument(SwApplication app, string path)
@@ -111,6 +113,7 @@ namespace SolidWorks.StandIn
         #region Extension, managers, selection
 
         public int NeedsRebuild2 { get { return Tree().Any(d => d._needsRebuild) ? 1 : 0; } }
+        public bool IsFutureVersion() { return App != null && Version > App.MajorRevision; }
         public bool StartRecordingUndoObject() { return _recordingUndo = true; }
 
         public bool FinishRecordingUndoObject(string name)
@@ -299,6 +302,8 @@ namespace SolidWorks.StandIn
         public readonly swDimensionParamType_e Kind;
         /// <summary>The values in the order of the document's configurations.</summary>
         public readonly List<double> Values;
+        /// <summary>A reference dimension: it follows the model and cannot be set.</summary>
+        public bool Driven;
 
         public SwDimension(SwFeature feature, string name, swDimensionParamType_e kind, IEnumerable<double> values)
         {
@@ -311,6 +316,7 @@ namespace SolidWorks.StandIn
         public string Name { get; private set; }
         public string FullName { get { return Name + "@" + Feature.Name; } }
         int Dimension.GetType() { return (int)Kind; }
+        public int DrivenState { get { return (int)(Driven ? swDimensionDrivenState_e.swDimensionDriven : swDimensionDrivenState_e.swDimensionDriving); } }
         public Dimension GetDimension2(int index) { return this; }
 
         /// <summary>The indexes of the configurations that an swInConfigurationOpts_e option names.</summary>
@@ -330,6 +336,7 @@ namespace SolidWorks.StandIn
 
         public int SetSystemValue3(double value, int whichConfigurations, object configNames)
         {
+            if (Driven) return 1;
             foreach (int i in Indexes(whichConfigurations, configNames)) Values[i] = value;
             Feature.Document.Changed(true);
             return 0;

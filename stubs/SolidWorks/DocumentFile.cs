@@ -4,14 +4,18 @@
 // culture; the last field of a line takes the rest of it (it may hold spaces).
 //
 //   type part|assembly                                  the first entry
+//   version <major revision>                            the revision that saved it (year minus 1992); none: the
+//                                                       running one; a later one makes it a future version
 //   configuration <name>                                one per configuration, the first is the active one
 //                                                       (none: one named "Default")
 //   preference <swUserPreferenceIntegerValue_e name or number> <integer>    e.g. preference swUnitSystem 0
 //   toggle <swUserPreferenceToggle_e name or number> true|false
 //   feature <type> frozen|- <name>                      the feature tree from top to bottom
-//   dimension <name> linear|angular|integer <value per configuration ...>
+//   dimension <name> linear|angular|integer [driven] <value per configuration ...>
 //                                                       a dimension of the last feature; SI values (m, rad);
-//                                                       missing values repeat the last one
+//                                                       missing values repeat the last one; "driven": a
+//                                                       reference dimension; the dimensions of a feature of
+//                                                       type EqnFolder are the global variables
 //   attribute <definition> hidden|- <instance name>     an attribute instance, a feature of type "Attribute"
 //   parameter <name> double|integer|string <value>      a parameter of the last attribute
 //   component <state> virtual|- <file>                  assemblies: a top-level component; <state> is a
@@ -69,6 +73,9 @@ namespace SolidWorks.StandIn
                         case "type":
                             doc = f[1] == "part" ? new SwPart(app, path) : f[1] == "assembly" ? (SwDocument)new SwAssembly(app, path) : throw new FormatException("unknown type");
                             break;
+                        case "version":
+                            doc.Version = int.Parse(f[1], CultureInfo.InvariantCulture);
+                            break;
                         case "configuration":
                             doc.Configurations.Add(Rest(line, 1));
                             break;
@@ -84,7 +91,8 @@ namespace SolidWorks.StandIn
                         case "dimension":
                             int kind = Array.IndexOf(Kinds, f[2]);
                             if (kind < 1) throw new FormatException("unknown dimension kind");
-                            feature.Dimensions.Add(new SwDimension(feature, f[1], (swDimensionParamType_e)kind, f.Skip(3).Select(v => double.Parse(v, CultureInfo.InvariantCulture))));
+                            bool driven = f.Length > 3 && f[3] == "driven";
+                            feature.Dimensions.Add(new SwDimension(feature, f[1], (swDimensionParamType_e)kind, f.Skip(driven ? 4 : 3).Select(v => double.Parse(v, CultureInfo.InvariantCulture))) { Driven = driven });
                             break;
                         case "attribute":
                             feature = null;
@@ -121,6 +129,7 @@ namespace SolidWorks.StandIn
         {
             var w = new StringBuilder();
             w.AppendLine("type " + (doc is SwAssembly ? "assembly" : "part"));
+            if (doc.Version != 0) w.AppendLine("version " + doc.Version.ToString(CultureInfo.InvariantCulture));
             foreach (string configuration in doc.Configurations) w.AppendLine("configuration " + configuration);
             foreach (var p in doc.Preferences) w.AppendLine("preference " + EnumName<swUserPreferenceIntegerValue_e>(p.Key) + " " + p.Value.ToString(CultureInfo.InvariantCulture));
             foreach (var t in doc.Toggles) w.AppendLine("toggle " + EnumName<swUserPreferenceToggle_e>(t.Key) + " " + (t.Value ? "true" : "false"));
@@ -135,7 +144,7 @@ namespace SolidWorks.StandIn
                 }
                 w.AppendLine("feature " + feature.Type + " " + (feature.Frozen ? "frozen" : "-") + " " + feature.Name);
                 foreach (SwDimension d in feature.Dimensions)
-                    w.AppendLine("dimension " + d.Name + " " + Kinds[(int)d.Kind] + " " + string.Join(" ", d.Values.Select(v => v.ToString("R", CultureInfo.InvariantCulture))));
+                    w.AppendLine("dimension " + d.Name + " " + Kinds[(int)d.Kind] + (d.Driven ? " driven " : " ") + string.Join(" ", d.Values.Select(v => v.ToString("R", CultureInfo.InvariantCulture))));
             }
             foreach (SwComponent c in (doc as SwAssembly)?.Components ?? new List<SwComponent>())
                 w.AppendLine("component " + c.State.ToString().Substring(StatePrefix.Length) + " " + (c.IsVirtual ? "virtual" : "-") + " " + c.Path);

@@ -173,6 +173,8 @@ namespace SolidWorks.Interop.sldworks
     {
         /// <summary>0 when the document is up to date.</summary>
         int NeedsRebuild2 { get; }
+        /// <summary>True when a later major revision saved the document.</summary>
+        bool IsFutureVersion();
         bool StartRecordingUndoObject();
         bool FinishRecordingUndoObject(string name);
     }
@@ -217,9 +219,11 @@ namespace SolidWorks.Interop.sldworks
         string FullName { get; }
         /// <summary>swDimensionParamType_e.</summary>
         int GetType();
+        /// <summary>swDimensionDrivenState_e.</summary>
+        int DrivenState { get; }
         /// <summary>double[] in SI units (m, rad): the active configuration's value or all configurations' values.</summary>
         object GetSystemValue3(int whichConfigurations, object configNames);
-        /// <summary>0 on success.</summary>
+        /// <summary>0 on success; a driven dimension cannot be set.</summary>
         int SetSystemValue3(double value, int whichConfigurations, object configNames);
     }
 

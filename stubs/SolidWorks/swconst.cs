@@ -38,6 +38,8 @@ namespace SolidWorks.Interop.swconst
 
     public enum swDimensionParamType_e { swDimensionParamTypeUnknown, swDimensionParamTypeDoubleLinear, swDimensionParamTypeDoubleAngular, swDimensionParamTypeInteger }
 
+    public enum swDimensionDrivenState_e { swDimensionDrivenUnknown, swDimensionDriven, swDimensionDriving }
+
     public enum swInConfigurationOpts_e { swThisConfiguration = 1, swAllConfiguration = 2, swSpecifyConfiguration = 3 }
 
     [Flags]

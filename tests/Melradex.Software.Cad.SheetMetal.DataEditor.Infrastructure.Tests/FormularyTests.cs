@@ -59,10 +59,15 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Tests
         [InlineData("?1<1:5:7!", 7)]
         [InlineData("?1!=2:5:7!", 5)]
         [InlineData("?1!=1:5:7!", 7)]
+        [InlineData("?b>=60:5:7!", 5)]
+        [InlineData("?b==60:5:7!", 5)]
+        [InlineData("?b<=60:5:7!", 5)]
+        [InlineData("?b<60:5:7!", 7)]
+        [InlineData("?b!=60:5:7!", 7)]
         public void ConditionComparesValues(string formula, double expected)
         {
             double result;
-            Assert.True(calculator.TryEvalulate(formula, null, null, null, null, out result));
+            Assert.True(calculator.TryEvalulate(formula, null, 60, null, null, out result));
             Assert.Equal(expected, result);
         }
 

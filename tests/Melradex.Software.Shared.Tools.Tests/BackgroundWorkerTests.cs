@@ -31,6 +31,35 @@ namespace Melradex.Software.Shared.Tools.Tests
             Assert.Same(failure, completed.Error);
         }
 
+        [Fact]
+        public void BackToBackRunsNeverRunDoWorkAtOnce()
+        {
+            // the calls race the new thread's start, so they are tried on many workers
+            for (int i = 0; i < 30; i++)
+            {
+                MelradexBackgroundWorker worker = new MelradexBackgroundWorker();
+                int active = 0, completed = 0;
+                bool overlapped = false;
+                ManualResetEvent started = new ManualResetEvent(false), done = new ManualResetEvent(false);
+                worker.DoWork += (s, e) =>
+                {
+                    overlapped |= Interlocked.Increment(ref active) > 1;
+                    started.Set();
+                    Thread.Sleep(50);
+                    Interlocked.Decrement(ref active);
+                };
+                worker.RunWorkerCompleted += (s, e) => { if (Interlocked.Increment(ref completed) == 2) done.Set(); };
+                worker.RunWorkerAsync();
+                worker.RunWorkerAsync();
+                Assert.True(started.WaitOne(5000));
+                // a second worker thread would take this job while the first still runs
+                worker.RunWorkerAsync();
+                Assert.True(done.WaitOne(5000));
+                worker.Dispose();
+                Assert.False(overlapped);
+            }
+        }
+
         private static RunWorkerCompletedEventArgs RunOnce(Action<MelradexBackgroundWorker> setUp, List<string> events)
         {
             MelradexBackgroundWorker worker = new MelradexBackgroundWorker();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -18,8 +19,8 @@ namespace Melradex.Software.Shared.Tools.Tests
         [Fact]
         public void QueuedBalloonsShowOneAfterAnother()
         {
-            // Mono shows each balloon as a form made on the timer's pool thread; it must not leave a WinForms
-            // context on that thread, or later awaits there (other tests' HttpWebRequest) never resume
+            // the icon makes its controls on the test's thread; they must not leave a WinForms context
+            // there, or later awaits on that thread (other tests' HttpWebRequest) never resume
             WindowsFormsSynchronizationContext.AutoInstall = false;
             MelradexNotifyIcon icon = new MelradexNotifyIcon();
             icon.Visible = true;
@@ -27,7 +28,13 @@ namespace Melradex.Software.Shared.Tools.Tests
             NotifyIcon shown = (NotifyIcon)typeof(MelradexNotifyIcon).GetField("notifyIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(icon);
             Stopwatch clock = Stopwatch.StartNew();
             List<long> times = new List<long>();
-            shown.BalloonTipShown += (s, e) => times.Add(clock.ElapsedMilliseconds);
+            bool offThread = false;
+            shown.BalloonTipShown += (s, e) =>
+            {
+                times.Add(clock.ElapsedMilliseconds);
+                // Mono draws each balloon as a form: one made off the icon's thread is never drawn
+                offThread |= Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "BalloonWindow" && f.InvokeRequired);
+            };
 
             icon.ShowBalloon("first", "1", ToolTipIcon.Info, 500);
             icon.EnqueueBalloon("second", "2", ToolTipIcon.Warning, 500);
@@ -39,6 +46,7 @@ namespace Melradex.Software.Shared.Tools.Tests
             Assert.Equal(3, times.Count);
             Assert.InRange(times[1] - times[0], 1500, 6000);
             Assert.InRange(times[2] - times[1], 1500, 6000);
+            Assert.False(offThread);
             icon.Visible = false;
         }
     }

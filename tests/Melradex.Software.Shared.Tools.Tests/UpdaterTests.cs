@@ -103,9 +103,26 @@ namespace Melradex.Software.Shared.Tools.Tests
         }
 
         [Fact]
-        public void ConsoleUpdaterWithoutConfigFileIsDisabled()
+        public void FailedUnzipLeavesNoFileForTheNextUpdate()
         {
-            Assert.False(new UpdaterConsole(Path.Combine(root, "missing.xml")).Update());
+            File.WriteAllText(Path.Combine(app, "hello.txt"), "hello");
+            Publish("Tool", "2026-12-13_10-00-00.zip", "secret", "hello.txt", "hello");
+            string url = Serve();
+            Assert.False(new Updater(WriteConfig("Tool", url, "wrong", "")).Update());
+
+            Publish("Tool", "2026-12-14_10-00-00.zip", "secret", "app.exe", "new program");
+            Assert.True(new Updater(WriteConfig("Tool", url, "secret", "")).Update());
+            Assert.Equal("hello", File.ReadAllText(Path.Combine(app, "hello.txt")));
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("<UpdateConfig><Enabled>false</Enabled><ProductName>Tool</ProductName></UpdateConfig>")]
+        public void ConsoleUpdaterWithoutConfigFileOrDisabledIsNotUpdated(string config)
+        {
+            string file = Path.Combine(root, "update.xml");
+            if (config != null) File.WriteAllText(file, config);
+            Assert.False(new UpdaterConsole(file).Update());
         }
 
         /// <summary>

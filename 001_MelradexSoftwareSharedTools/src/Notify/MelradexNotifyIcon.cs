@@ -35,8 +35,13 @@ namespace Melradex.Software.Shared.Tools.Notify
       // tick.
       timer.AutoReset = true;
       timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
+      // Elapsed is raised on the thread that creates the icon: a balloon shown from a pool thread,
+      // which has no message loop, is never drawn.
+      Control owner = new Control();
+      owner.CreateControl();
+      timer.SynchronizingObject = owner;
 
-      // Elapsed fires on a thread-pool thread while EnqueueBalloon runs on the caller's thread, so
+      // Elapsed fires on the icon's thread while EnqueueBalloon runs on the caller's thread, so
       // the queue is wrapped for synchronized access.
       balloonQueue = Queue.Synchronized(new Queue());
 

@@ -46,6 +46,8 @@ namespace Melradex.Software.Shared.Tools.Threading
             {
                 shuttingDown = false;
                 cancel = false;
+                // set before the thread starts, so that a second call at once starts no second thread
+                running = true;
                 thread = new Thread(new ThreadStart(Run));
                 thread.Start();
             }

@@ -61,6 +61,7 @@ namespace Melradex.Software.Shared.Tools.Update
                     return;
                 }
             }
+            if (!enabled) return;
             distHost = distHost.TrimEnd('\\', '/');
             downloadDir = downloadDir.TrimEnd('\\', '/');
             oldVersionDir = oldVersionDir.TrimEnd('\\', '/');

@@ -4,13 +4,13 @@ using System.ComponentModel.DataAnnotations;
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces
 {
     /// <summary>
-    /// One measured bend. InclusiveAngle must be zero or negative, while ProductionRadius and
+    /// One measured bend. InclusiveAngle, ProductionRadius and
     /// Shortening must be zero or greater. Breaking a Range rule raises a validation error through
     /// the resource messages.
     /// </summary>
     public interface IToolGroupBendingMeasurements : ISheetMetalData, INotifyErrorAndPropertyChanged
     {
-        [Range(-Double.MaxValue, 0, ErrorMessageResourceType = typeof(Properties.Resources), ErrorMessageResourceName = "InclusiveAngleErrorMessage")]
+        [Range(0, Double.MaxValue, ErrorMessageResourceType = typeof(Properties.Resources), ErrorMessageResourceName = "InclusiveAngleErrorMessage")]
         double InclusiveAngle { get; set; }
 
         [Range(0, double.MaxValue, ErrorMessageResourceType = typeof(Properties.Resources), ErrorMessageResourceName = "ProductionRadiusErrorMessage")]

@@ -5,7 +5,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Properties
     /// </summary>
     public static class Resources
     {
-        public static string InclusiveAngleErrorMessage { get { return "{0} must be zero or negative."; } }
+        public static string InclusiveAngleErrorMessage { get { return "{0} must be zero or greater."; } }
 
         public static string ProductionRadiusErrorMessage { get { return "{0} must be zero or greater."; } }
 

@@ -80,6 +80,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                     }
                     else
                     {
+                        SetPasswordPropertiesNoError();
                         StatusMessage = Localization.GetLocalizedMelradexMessage(60806, "Bei Übernahme dieser Einstellungen wird das Passwort auf das Passwort im Auslieferungszustand zurückgesetzt. ");
                     }
 

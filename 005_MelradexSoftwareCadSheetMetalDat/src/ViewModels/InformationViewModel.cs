@@ -60,6 +60,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             // assembly name.
             buildVersion = assembly.GetName().Version.ToString();
             buildVersion = Localization.GetLocalizedMelradexMessage(60411, "Version") + " " + buildVersion;
+            productVersion = Version.AUTOVERSION;
 
             var localizedProductName = Localization.GetLocalizedMelradexMessage(60811, productName);
             // If localization returns empty, productName is assigned to itself through

@@ -7,7 +7,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.InteractionRequests.ViewModels;
     using Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels.BaseClasses;
-    using Melradex.Software.Cad.SheetMetal.DataEditor.Workspace.Proxy.Interfaces;
+    using MockUps = Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

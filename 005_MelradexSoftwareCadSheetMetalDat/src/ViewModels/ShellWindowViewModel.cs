@@ -656,9 +656,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
     private void OnEditEnabledChanged(bool isEditingEnabled)
     {
       OnPropertyChanged(() => IsEditingEnabled);
-      melradexImportCommand.RaiseCanExecuteChanged();
-      valdanoImportCommand.RaiseCanExecuteChanged();
-      clearDatabaseCommand.RaiseCanExecuteChanged();
+      ((DelegateCommand)MelradexImportCommand).RaiseCanExecuteChanged();
+      ((DelegateCommand)ValdanoImportCommand).RaiseCanExecuteChanged();
+      ((DelegateCommand)ClearDatabaseCommand).RaiseCanExecuteChanged();
     }
   }
 }

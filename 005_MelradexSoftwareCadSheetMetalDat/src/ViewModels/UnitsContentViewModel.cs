@@ -110,6 +110,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                 // With this strategy LengthUnit and AvailableLengthUnits throw, so metric or
                 // imperial must be chosen before they are read or OK is pressed.
                 this.unitSystemType = new AllUnitSystems(this);
+                this.metricLengthUnit = this.availableMetricLengthUnits.Keys.First();
+                this.imperialLengthUnit = this.availableImperialLengthUnits.Keys.First();
             }
             else
             {

@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.Windows.Controls;
+using System.Windows.Navigation;
 
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.Views
 {
@@ -11,6 +13,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Views
         {
             // Creates the grid with its seven named rows from the XAML.
             this.InitializeComponent();
+        }
+
+        private void OnRequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            Process.Start(e.Uri.AbsoluteUri);
         }
     }
 }

@@ -11,6 +11,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
   {
     private static readonly object ParserLock = new object();
 
+    // Slack of the comparisons: the angle b comes back from radians a few ulps off the degrees given.
+    private const double ComparisonTolerance = 1E-9;
+
     private static readonly Dictionary<MelradexErrorCodes, string> ErrorMessages = new Dictionary<MelradexErrorCodes, string>
     {
       { MelradexErrorCodes.DivisionZero, "Division by zero." },
@@ -87,7 +90,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
       int errorCode;
       lock (ParserLock)
       {
-        accepted = Parser.Parse(scanner, onlyParsing, inclusiveAngle, offset, radius, thickness, null);
+        accepted = Parser.Parse(scanner, onlyParsing, inclusiveAngle, offset, radius, thickness, ComparisonTolerance);
         value = Parser.Result;
         errorCode = Parser.ErrorCode;
       }

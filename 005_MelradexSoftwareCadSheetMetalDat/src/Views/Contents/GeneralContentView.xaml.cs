@@ -9,7 +9,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Views.Contents
     {
         public GeneralContentView()
         {
-            // Builds the empty grid declared in the XAML; nothing else is created.
+            // Builds the grid with the page's controls declared in the XAML.
             this.InitializeComponent();
         }
     }
