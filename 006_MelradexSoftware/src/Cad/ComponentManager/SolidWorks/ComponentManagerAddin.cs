@@ -3,21 +3,17 @@ using System.Runtime.InteropServices;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SolidWorks.Interop.swpublished;
-using Melradex.Software.Shared.Math;
 using Melradex.Software.Shared.Cad;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.AttributeFramework;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.ExportFramework;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.Utility;
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.Exceptions;
 using Melradex.Software.Shared.Tools.Localisation.Properties;
 using Melradex.Software.Shared.Tools.Configuration;
 
 using Melradex.Software.Cad.ComponentManager;
 using Melradex.Software.Cad.ComponentManager.Ui;
 using Melradex.Software.Cad.ComponentManager.Ui.Wpf;
-using Melradex.Software.Cad.ComponentManager.Geometry;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 {
@@ -66,7 +62,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			//Set the path for configuration settings
 			string assemblyConfigPath = System.IO.Path.Combine(
 						Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-						@"MELRADEX GmbH\MELRADEX Component Manager");
+						System.IO.Path.Combine("MELRADEX GmbH", "MELRADEX Component Manager"));
 			// Settings are read relative to this base path, so it must be set before Config.Load()
 			// below.
 			MelradexConfigSettings.ConfigBasePath = assemblyConfigPath;
@@ -81,7 +77,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			AddinAttribute addinAttr = null;
 			// Only the first AddinAttribute found on this type is used. Its SolidWorksVersion
 			// drives both version checks below.
-			foreach (Attribute attr in GetType().GetCustomAttributes(false))
+			foreach (System.Attribute attr in GetType().GetCustomAttributes(false))
 			{
 				if (attr is AddinAttribute)
 				{
@@ -112,7 +108,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 				throw new ApplicationException(string.Format("The {0} can not run with {1}.\nAt least {2} is required.",
 					ApplicationName,
 					SolidWorksVersion.Version,
-					SolidWorksVersion.VersionString(18)));
+					SolidWorksVersion.VersionString(addinAttr.SolidWorksVersion - 1992)));
 			}
 
 

@@ -1,4 +1,3 @@
-using Melradex.Software.Cad.ComponentManager.Ui.Define;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks

@@ -107,18 +107,12 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                     }
 
                     var component = selectedComponents.First();
-                    // Only fully loaded components can be edited; every other suppression state
-                    // ends the command with a message.
+                    // Only loaded (resolved) components can be edited; every other suppression
+                    // state ends the command with a message.
                     switch ((swComponentSuppressionState_e)component.GetSuppression())
                     {
-                        case swComponentSuppressionState_e.swComponentFullyResolved:
-                            throw new ApplicationException(Resources.Message_210);
-
                         case swComponentSuppressionState_e.swComponentLightweight:
                             throw new ApplicationException(Resources.Message_212);
-
-                        case swComponentSuppressionState_e.swComponentResolved:
-                            throw new ApplicationException(Resources.Message_211);
 
                         case swComponentSuppressionState_e.swComponentSuppressed:
                             throw new ApplicationException(Resources.Message_213);
@@ -126,6 +120,8 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                         default:
                             throw new ApplicationException("Unknown suppression state.");
 
+                        case swComponentSuppressionState_e.swComponentFullyResolved:
+                        case swComponentSuppressionState_e.swComponentResolved:
                         case swComponentSuppressionState_e.swComponentFullyLoaded:
                         {
                             if (component.IsVirtual)

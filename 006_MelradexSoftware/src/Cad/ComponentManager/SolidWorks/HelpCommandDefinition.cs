@@ -1,7 +1,6 @@
 using SolidWorks.Interop.swconst;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.Exceptions;
 using Melradex.Software.Shared.Tools.Localisation.Properties;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks

@@ -6,7 +6,6 @@ using SolidWorks.Interop.swconst;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.Utility;
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.Exceptions;
 using Melradex.Software.Shared.Tools.Localisation.Properties;
 
 using Melradex.Software.Cad.ComponentManager.Ui;

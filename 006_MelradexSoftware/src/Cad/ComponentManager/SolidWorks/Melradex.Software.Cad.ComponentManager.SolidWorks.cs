@@ -9,7 +9,6 @@ using Melradex.Software.Cad.ComponentManager.Ui;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.Utility;
-using Melradex.Software.Shared.Cad.Xml;
 using Melradex.Software.Shared.Tools.Localisation.Properties;
 
 

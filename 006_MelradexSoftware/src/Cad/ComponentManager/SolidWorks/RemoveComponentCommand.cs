@@ -2,24 +2,15 @@ using Microsoft.Win32;
 
 
 using Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework;
-using Melradex.Software.Localisation;
 
 using System.Windows.Forms;
 
-using Melradex.Software.Cad.Shared.CSWorks;
 
 using Melradex.Software.Cad.ComponentManager;
-using Melradex.Software.Shared.Cad.ComponentManager.PdmModel;
 
-using Melradex.Software.Shared.Cad.ComponentManager.Data;
 
-using Melradex.Software.Cad.ComponentManager.Data;
-using Melradex.Software.Cad.ComponentManager.SolidWorks.Tools;
 
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.PropertiesManager.DataPage.Controls.Favourites;
-using Melradex.Software.Shared.Cad.Addin.SolidWorks.PropertiesManager.DataPage.Controls.Favourites.Config;
 
-using Melradex.Software.Shared.Cad.Shm;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 {

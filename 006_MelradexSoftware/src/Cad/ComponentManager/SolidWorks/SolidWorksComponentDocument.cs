@@ -882,13 +882,13 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                         if (initialValue != null && displayValue != null)
                         {
                             // The short name is the first character of the dimension name; for
-                            // names starting with "Melradex" the fourth character is taken
-                            // instead.
+                            // names starting with "Melradex" the character after the prefix is
+                            // taken instead.
                             string shortName = dimensionName.Substring(0, 1);
 
-                            if (dimensionName.StartsWith(@"Melradex", StringComparison.OrdinalIgnoreCase) && dimensionName.Length > 3)
+                            if (dimensionName.StartsWith(@"Melradex", StringComparison.OrdinalIgnoreCase) && dimensionName.Length > 8)
                             {
-                                shortName = dimensionName.Substring(3, 1);
+                                shortName = dimensionName.Substring(8, 1);
                             }
 
                             ComponentParameter parameter = new ComponentParameter(dimensionName, dimensionName, shortName, initialValue, displayValue);

@@ -133,7 +133,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
             {
                 // The dialog is created under the wait cursor but run after the cursor is
                 // restored; it gets a zero window handle, so it has no owner window.
-                _melradexCommand = new CreateComponentCommand(
+                _melradexCommand = new Ui.Wpf.CreateComponentCommand(
                     new EventHandler<EventArgs<Component>>(OkNotifyEventHandler),
                     new EventHandler(CancelNotifyEventHandler),
                     new IntPtr());

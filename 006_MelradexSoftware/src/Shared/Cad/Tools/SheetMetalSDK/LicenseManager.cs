@@ -97,12 +97,17 @@ namespace Melradex.Software.Shared.Cad.Tools.SheetMetalSDK
             }
 
             string[] retrievedData = decrypted.Split( new char[] { '|' } );
+            // Every field of the request must come back; a longer reply's further fields are not compared.
+            if ( retrievedData.Length < cryptedData.Length )
+            {
+                return false;
+            }
             if ( cryptedData[1].CompareTo("0") == 0 )
             {
                 cryptedData[1] = retrievedData[1];
             }
 
-            for ( int i = 0; i < retrievedData.Length - 1; i++ )
+            for ( int i = 0; i < cryptedData.Length; i++ )
             {
                 if ( retrievedData[i].CompareTo(cryptedData[i]) != 0 )
                 {
