@@ -387,7 +387,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             // References run both ways except from tool lists to tools and from sheets to
             // attribute definitions, so only the neighbours and those holders need unlinking.
             var holders = new HashSet<SheetMetalEntity>(removed.SelectMany(entity => entity.References()));
-            holders.UnionWith(entities.Where(entity => entity is ToolList || (entity is Sheet && removed.Any(item => item is AttributeDefinition))));
+            var removesDefinition = removed.Any(item => item is AttributeDefinition);
+            holders.UnionWith(entities.Where(entity => entity is ToolList || (removesDefinition && entity is Sheet)));
             holders.ExceptWith(removed);
             SetEntities(entities.Where(entity => !removed.Contains(entity)).ToList());
             foreach (var entity in holders)
@@ -414,13 +415,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             var source = stored.FirstOrDefault(item => item.Id == entity.Id);
             if (source != null)
             {
-                var live = entities.ToDictionary(item => item.Id);
-                entity.CopyStateFrom(source, value =>
-                {
-                    SheetMetalEntity match;
-                    var item = value as SheetMetalEntity;
-                    return item != null && live.TryGetValue(item.Id, out match) ? match : value;
-                });
+                entity.CopyStateFrom(source, ToLive(entities.ToDictionary(item => item.Id)));
             }
 
             return sheetMetalObject;
@@ -564,18 +559,26 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
                 map[entity.Id] = live.TryGetValue(entity.Id, out match) ? match : entity;
             }
 
-            Func<object, object> toLive = value =>
-            {
-                SheetMetalEntity match;
-                var item = value as SheetMetalEntity;
-                return item != null && map.TryGetValue(item.Id, out match) ? match : value;
-            };
+            var toLive = ToLive(map);
             foreach (var entity in stored)
             {
                 map[entity.Id].CopyStateFrom(entity, toLive);
             }
 
             SetEntities(stored.Select(entity => map[entity.Id]).ToList());
+        }
+
+        /// <summary>
+        /// Maps an entity to the live object of the same identity in map; other values stay.
+        /// </summary>
+        private static Func<object, object> ToLive(Dictionary<Guid, SheetMetalEntity> map)
+        {
+            return value =>
+            {
+                SheetMetalEntity match;
+                var item = value as SheetMetalEntity;
+                return item != null && map.TryGetValue(item.Id, out match) ? match : value;
+            };
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
         /// </summary>
         public IList<double> GetThicknessList(string materialName, double? linearEps, Coating? coating, FoilType? foilType, bool? isScratchFree, UnitSystemFlags unitSystem)
         {
-            var sheets = GetSheets(materialName, null, linearEps, coating, foilType, isScratchFree, unitSystem);
+            var sheets = repository.GetSheets(materialName, null, Eps(linearEps), coating, foilType, isScratchFree, unitSystem);
             return Interpolation.DistinctSorted(sheets.Select(sheet => sheet.Thickness), Eps(linearEps));
         }
 

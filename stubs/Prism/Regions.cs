@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.Linq;
 
 namespace Microsoft.Practices.Prism.Regions
 {
@@ -21,16 +20,10 @@ namespace Microsoft.Practices.Prism.Regions
         IViewsCollection Views { get; }
 
         IViewsCollection ActiveViews { get; }
-
-        void Add(object view);
-
-        void Remove(object view);
-
-        void Activate(object view);
     }
 
     /// <summary>
-    /// A region whose added views may all be active.
+    /// A region: the views of its control and the active ones.
     /// </summary>
     public class Region : IRegion
     {
@@ -49,59 +42,16 @@ namespace Microsoft.Practices.Prism.Regions
             get { return this.activeViews; }
         }
 
-        public void Add(object view)
-        {
-            if (this.views.Contains(view))
-            {
-                throw new InvalidOperationException("The view is already in the region.");
-            }
-            this.views.Add(view);
-        }
-
-        public void Remove(object view)
-        {
-            this.activeViews.Remove(view);
-            if (!this.views.Remove(view))
-            {
-                throw new ArgumentException("The view is not in the region.", "view");
-            }
-        }
-
-        public virtual void Activate(object view)
-        {
-            if (!this.views.Contains(view))
-            {
-                throw new ArgumentException("The view is not in the region.", "view");
-            }
-            if (!this.activeViews.Contains(view))
-            {
-                this.activeViews.Add(view);
-            }
-        }
-
-        public void Deactivate(object view)
-        {
-            this.activeViews.Remove(view);
-        }
-
         private class ViewsCollection : ObservableCollection<object>, IViewsCollection
         {
         }
     }
 
     /// <summary>
-    /// A region with at most one active view: activating a view deactivates the others.
+    /// A region with at most one active view.
     /// </summary>
     public class SingleActiveRegion : Region
     {
-        public override void Activate(object view)
-        {
-            foreach (var active in this.ActiveViews.Where(v => v != view).ToList())
-            {
-                this.Deactivate(active);
-            }
-            base.Activate(view);
-        }
     }
 
     /// <summary>

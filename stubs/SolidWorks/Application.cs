@@ -19,8 +19,7 @@ namespace SolidWorks.StandIn
     /// <summary>A menu or context-menu item added through ISldWorks.</summary>
     public class SwMenuItem
     {
-        public int DocType, Cookie, Position, SelectType;
-        public bool IsPopup;
+        public int DocType, Cookie, Position;
         public string Item, Callback, EnableMethod, Hint;
     }
 
@@ -78,15 +77,6 @@ namespace SolidWorks.StandIn
             return method.Invoke(target, arguments);
         }
 
-        /// <summary>Runs the callback of the command with this id, as a click on it does.</summary>
-        public object RunCommand(int commandId)
-        {
-            foreach (SwCommandManager manager in CommandManagers.Values)
-                foreach (SwCommandItem item in manager.Groups.SelectMany(g => g.Items).Where(i => i.Id == commandId))
-                    return InvokeCallback(manager.Cookie, item.Callback);
-            throw new ArgumentException("No command " + commandId);
-        }
-
         internal int NextCommandId() { return ++_lastCommandId; }
 
         public object GetAddInObject(string clsid)
@@ -132,16 +122,10 @@ namespace SolidWorks.StandIn
         public int AddMenuItem5(int docType, int cookie, string menuItem, int position, string callback, string enableMethod, string hint, string bitmapFile)
         {
             string menu = menuItem.Substring(menuItem.IndexOf('@') + 1);
-            int count = MenuItems.Count(m => !m.IsPopup && m.DocType == docType && m.Item.Substring(m.Item.IndexOf('@') + 1) == menu);
+            int count = MenuItems.Count(m => m.DocType == docType && m.Item.Substring(m.Item.IndexOf('@') + 1) == menu);
             var item = new SwMenuItem { DocType = docType, Cookie = cookie, Item = menuItem, Position = position < 0 || position > count ? count : position, Callback = callback, EnableMethod = enableMethod, Hint = hint };
             MenuItems.Add(item);
             return item.Position;
-        }
-
-        public bool AddMenuPopupItem3(int docType, int cookie, int selectType, string popupItemName, string callback, string enableMethod, string hint, string customNames)
-        {
-            MenuItems.Add(new SwMenuItem { DocType = docType, Cookie = cookie, IsPopup = true, SelectType = selectType, Item = popupItemName, Callback = callback, EnableMethod = enableMethod, Hint = hint });
-            return true;
         }
 
         public bool RemoveMenu(int docType, string menuItem, string callback)
@@ -263,28 +247,16 @@ namespace SolidWorks.StandIn
             return 0;
         }
 
-        public bool ReplaceReferencedDocument(string referencingDocument, string referencedDocument, string newDocument)
-        {
-            if (!File.Exists(referencingDocument)) return false;
-            SwDocument doc = DocumentFile.Read(referencingDocument, null);
-            if (!Replace(doc, referencedDocument, newDocument)) return false;
-            DocumentFile.Write(doc, referencingDocument);
-            return true;
-        }
-
-        static bool Replace(SwDocument doc, string from, string to)
+        static void Replace(SwDocument doc, string from, string to)
         {
             var assembly = doc as SwAssembly;
-            if (assembly == null) return false;
-            bool replaced = false;
+            if (assembly == null) return;
             for (int i = 0; i < assembly.Components.Count; i++)
             {
                 SwComponent c = assembly.Components[i];
-                if (!SwAssembly.SamePath(c.Path, Path.GetFullPath(from))) continue;
-                assembly.Components[i] = new SwComponent(null, Path.GetFullPath(to), c.State, c.IsVirtual, 0, null);
-                replaced = true;
+                if (SwAssembly.SamePath(c.Path, Path.GetFullPath(from)))
+                    assembly.Components[i] = new SwComponent(null, Path.GetFullPath(to), c.State, c.IsVirtual, null);
             }
-            return replaced;
         }
 
         static string[] Strings(object value)

@@ -58,8 +58,6 @@ namespace SolidWorks.StandIn
 
         public void Select(object item, int mark = 0, Component2 owner = null) { Selection.Add(Tuple.Create(item, mark, owner)); }
 
-        public void ClearSelection() { Selection.Clear(); }
-
         Tuple<object, int, Component2> Selected(int index, int mark)
         {
             return Selection.Where(s => mark == -1 || s.Item2 == mark).ElementAtOrDefault(index - 1);
@@ -72,7 +70,6 @@ namespace SolidWorks.StandIn
         public string GetTitle() { return Path.GetFileName(GetPathName()); }
         public bool Visible { get; set; }
         public bool EditRebuild3() { Rebuild(0); return true; }
-        public bool ForceRebuild3(bool topOnly) { Rebuild(0); return true; }
         public void Rebuild(int options) { foreach (SwDocument doc in Tree()) doc._needsRebuild = false; }
         public bool GetSaveFlag() { return Tree().Any(d => d._dirty); }
         public void ViewZoomtofit2() { }
@@ -186,8 +183,7 @@ namespace SolidWorks.StandIn
         {
             bool resolved = state == swComponentSuppressionState_e.swComponentResolved || state == swComponentSuppressionState_e.swComponentFullyResolved
                 || state == swComponentSuppressionState_e.swComponentFullyLoaded;
-            var component = new SwComponent(null, path, state, isVirtual, Components.Count(c => SamePath(c.Path, path)) + 1,
-                resolved && App != null ? App.Reference(path) : null);
+            var component = new SwComponent(null, path, state, isVirtual, resolved && App != null ? App.Reference(path) : null);
             Components.Add(component);
             return component;
         }
@@ -227,23 +223,19 @@ namespace SolidWorks.StandIn
         public readonly string Path;
         public readonly swComponentSuppressionState_e State;
         readonly SwComponent _parent;
-        readonly int _number;
         List<SwComponent> _children;
 
-        internal SwComponent(SwComponent parent, string path, swComponentSuppressionState_e state, bool isVirtual, int number, SwDocument model)
+        internal SwComponent(SwComponent parent, string path, swComponentSuppressionState_e state, bool isVirtual, SwDocument model)
         {
             _parent = parent;
             Path = path;
             State = state;
             IsVirtual = isVirtual;
-            _number = number;
-            Name2 = (parent == null ? "" : parent.Name2 + "/") + System.IO.Path.GetFileNameWithoutExtension(path) + "-" + number;
             Model = model;
         }
 
         /// <summary>The loaded model, or null.</summary>
         public SwDocument Model { get; private set; }
-        public string Name2 { get; private set; }
         public bool IsVirtual { get; private set; }
         public string GetPathName() { return Path; }
         public int GetSuppression() { return (int)State; }
@@ -255,7 +247,7 @@ namespace SolidWorks.StandIn
             var assembly = Model as SwAssembly;
             if (_children == null)
                 _children = assembly == null ? new List<SwComponent>()
-                    : assembly.Components.Select(c => new SwComponent(this, c.Path, c.State, c.IsVirtual, c._number, c.Model)).ToList();
+                    : assembly.Components.Select(c => new SwComponent(this, c.Path, c.State, c.IsVirtual, c.Model)).ToList();
             return new[] { this }.Concat(_children.SelectMany(c => c.WithChildren()));
         }
     }
@@ -314,7 +306,6 @@ namespace SolidWorks.StandIn
         }
 
         public string Name { get; private set; }
-        public string FullName { get { return Name + "@" + Feature.Name; } }
         int Dimension.GetType() { return (int)Kind; }
         public int DrivenState { get { return (int)(Driven ? swDimensionDrivenState_e.swDimensionDriven : swDimensionDrivenState_e.swDimensionDriving); } }
         public Dimension GetDimension2(int index) { return this; }
@@ -392,7 +383,6 @@ namespace SolidWorks.StandIn
             feature.Attribute = this;
         }
 
-        public string GetName() { return Feature.Name; }
         public AttributeDef GetDefinition() { return Feature.Document.App.AttributeDefinition(DefinitionName); }
         Feature Attribute.GetFeature() { return Feature; }
         public object GetParameter(string name) { return Parameters.FirstOrDefault(p => p.Name == name); }
@@ -421,26 +411,13 @@ namespace SolidWorks.StandIn
         }
 
         public string Value { get; private set; }
-        public string GetName() { return Name; }
-        int Parameter.GetType() { return (int)Type; }
         public string GetStringValue() { return Value; }
-
-        public double GetDoubleValue()
-        {
-            double value;
-            return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0;
-        }
 
         public bool SetStringValue2(string value, int configurationOption, string configurationName)
         {
             Value = value ?? "";
             _attribute.Feature.Document.Changed();
             return true;
-        }
-
-        public bool SetDoubleValue2(double value, int configurationOption, string configurationName)
-        {
-            return SetStringValue2(value.ToString("R", CultureInfo.InvariantCulture), configurationOption, configurationName);
         }
     }
 }

@@ -20,8 +20,6 @@ namespace SolidWorks.Interop.sldworks
         string GetLocalizedMenuName(int menuId);
         /// <summary>Adds "item@menu[@submenu]" to the menus of a document type; returns its position or -1.</summary>
         int AddMenuItem5(int docType, int cookie, string menuItem, int position, string callback, string enableMethod, string hint, string bitmapFile);
-        /// <summary>Adds an item to the context menu of a selection type.</summary>
-        bool AddMenuPopupItem3(int docType, int cookie, int selectType, string popupItemName, string callback, string enableMethod, string hint, string customNames);
         bool RemoveMenu(int docType, string menuItem, string callback);
         AttributeDef DefineAttribute(string name);
         ModelDoc2 OpenDoc6(string fileName, int type, int options, string configuration, ref int errors, ref int warnings);
@@ -33,8 +31,6 @@ namespace SolidWorks.Interop.sldworks
         void CloseDoc(string name);
         /// <summary>Copies a document file and replaces the references of the copy (fromChildren[i] by toChildren[i]); 0 on success.</summary>
         int CopyDocument(string sourceDoc, string destDoc, object fromChildren, object toChildren, int option);
-        /// <summary>Makes the closed document file <paramref name="referencingDocument"/> refer to newDocument instead of referencedDocument.</summary>
-        bool ReplaceReferencedDocument(string referencingDocument, string referencedDocument, string newDocument);
         /// <summary>Writes a preview bitmap of a document's configuration to a .bmp file.</summary>
         bool GetPreviewBitmapFile(string documentPath, string configName, string bitmapFile);
         int SendMsgToUser2(string message, int icon, int buttons);
@@ -106,7 +102,6 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Attribute
     {
-        string GetName();
         AttributeDef GetDefinition();
         Feature GetFeature();
         /// <summary>The parameter (a <see cref="Parameter"/>) or null.</summary>
@@ -116,13 +111,8 @@ namespace SolidWorks.Interop.sldworks
 
     public interface Parameter
     {
-        string GetName();
-        /// <summary>swParamType_e.</summary>
-        int GetType();
         string GetStringValue();
         bool SetStringValue2(string value, int configurationOption, string configurationName);
-        double GetDoubleValue();
-        bool SetDoubleValue2(double value, int configurationOption, string configurationName);
     }
 
     public interface IModelDoc2
@@ -133,7 +123,6 @@ namespace SolidWorks.Interop.sldworks
         string GetTitle();
         bool Visible { get; set; }
         bool EditRebuild3();
-        bool ForceRebuild3(bool topOnly);
         void Rebuild(int options);
         bool Save3(int options, ref int errors, ref int warnings);
         /// <summary>True when the document has unsaved changes.</summary>
@@ -216,7 +205,6 @@ namespace SolidWorks.Interop.sldworks
     public interface Dimension
     {
         string Name { get; }
-        string FullName { get; }
         /// <summary>swDimensionParamType_e.</summary>
         int GetType();
         /// <summary>swDimensionDrivenState_e.</summary>
@@ -230,7 +218,6 @@ namespace SolidWorks.Interop.sldworks
     /// <summary>A component occurrence in an assembly.</summary>
     public interface Component2
     {
-        string Name2 { get; }
         string GetPathName();
         /// <summary>swComponentSuppressionState_e.</summary>
         int GetSuppression();

@@ -2,15 +2,9 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Windows;
 using CommonServiceLocator;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
-using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Utility;
-using Microsoft.Practices.Prism.Logging;
-using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Prism.UnityExtensions;
-using Unity;
 using Xunit;
 
 namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel.Tests
@@ -25,42 +19,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel.Tests
             database.Dispose();
         }
 
-        private class DataModelBootstrapper : UnityBootstrapper
-        {
-            private readonly string folder;
-
-            public DataModelBootstrapper(string folder)
-            {
-                this.folder = folder;
-            }
-
-            protected override DependencyObject CreateShell()
-            {
-                return null;
-            }
-
-            protected override ILoggerFacade CreateLogger()
-            {
-                return new SimpleLogger();
-            }
-
-            protected override void ConfigureModuleCatalog()
-            {
-                ((ModuleCatalog)ModuleCatalog).AddModule(typeof(ModuleDataModel));
-            }
-
-            protected override void ConfigureContainer()
-            {
-                base.ConfigureContainer();
-                Container.RegisterInstance<IDatabaseConnectionProvider>(new DatabaseConnectionProvider(folder));
-            }
-        }
-
         [Fact]
-        public void BootstrapperModule_RegistersOneRepositoryPerContextName()
+        public void Module_RegistersOneRepositoryPerContextName()
         {
-            new DataModelBootstrapper(database.Folder).Run();
-
             var local = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
             Assert.Same(local, ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext));
             Assert.NotNull(ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.SheetMetalInterface));

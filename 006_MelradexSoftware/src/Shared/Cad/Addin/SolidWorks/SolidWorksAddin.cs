@@ -18,7 +18,6 @@ namespace Melradex.Software.Shared.Cad.Addin.SolidWorks
     {
         #region Private Fields
 
-        private int _cookie;
         private UserInterfaceManager _userInterfaceManager;
 
         #endregion
@@ -87,7 +86,6 @@ namespace Melradex.Software.Shared.Cad.Addin.SolidWorks
             try
             {
                 SolidWorks = (ISldWorks)thisSW;
-                _cookie = cookie;
                 SolidWorks.SetAddinCallbackInfo2(0, this, cookie);
                 SolidWorksVersion = new SolidWorksVersion(SolidWorks.RevisionNumber());
                 SolidWorksWindowHandle = new IntPtr(((Frame)SolidWorks.Frame()).GetHWnd());
@@ -102,7 +100,7 @@ namespace Melradex.Software.Shared.Cad.Addin.SolidWorks
                 CreateCommandPreconditions(CommandManager);
                 CreateCommands(CommandManager);
 
-                _userInterfaceManager = new UserInterfaceManager(this, _cookie);
+                _userInterfaceManager = new UserInterfaceManager(this, cookie);
                 DefineUserInterface(_userInterfaceManager);
                 _userInterfaceManager.Create();
                 return true;

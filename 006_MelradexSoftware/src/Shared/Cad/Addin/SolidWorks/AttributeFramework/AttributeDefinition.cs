@@ -75,8 +75,7 @@ namespace Melradex.Software.Shared.Cad.Addin.SolidWorks.AttributeFramework
         /// <summary>The first instance on the document, or null.</summary>
         public AttributeInstance FindFirstDocumentInstance(ModelDoc2 modelDocument)
         {
-            List<AttributeInstance> instances = FindAllDocumentInstances(modelDocument);
-            return instances.Count == 0 ? null : instances[0];
+            return FindAllDocumentInstances(modelDocument).FirstOrDefault();
         }
 
         /// <summary>The instances on the document, in feature tree order.</summary>
