@@ -37,6 +37,8 @@ namespace SolidWorks.StandIn
         readonly HashSet<int> _hiddenTypes = new HashSet<int>();
         readonly string _revision;
         SwDocument _active;
+        /// <summary>The documents in the order they were last made active, the most recent last.</summary>
+        readonly List<SwDocument> _activated = new List<SwDocument>();
         int _lastCookie, _lastCommandId;
 
         /// <param name="revision">The revision reported; the major number is the year minus 1992 (24 = 2016).</param>
@@ -202,7 +204,7 @@ namespace SolidWorks.StandIn
             if (!_hiddenTypes.Contains(type))
             {
                 doc.Visible = true;
-                _active = doc;
+                Activate(doc);
             }
             return doc;
         }
@@ -220,6 +222,13 @@ namespace SolidWorks.StandIn
             if (doc == null) return null;
             doc.Reference = false;
             doc.Visible = true;
+            return Activate(doc);
+        }
+
+        SwDocument Activate(SwDocument doc)
+        {
+            _activated.Remove(doc);
+            _activated.Add(doc);
             return _active = doc;
         }
 
@@ -234,7 +243,9 @@ namespace SolidWorks.StandIn
             doc.Reference = true;
             var used = new HashSet<SwDocument>(OpenDocuments.Where(d => !d.Reference).SelectMany(d => d.Tree()));
             OpenDocuments.RemoveAll(d => !used.Contains(d));
-            if (_active == doc) _active = OpenDocuments.LastOrDefault(d => d.Visible);
+            _activated.Remove(doc);
+            // the document that was active before the closed one becomes active again
+            if (_active == doc) _active = _activated.LastOrDefault(d => d.Visible && OpenDocuments.Contains(d));
         }
 
         public int CopyDocument(string sourceDoc, string destDoc, object fromChildren, object toChildren, int option)

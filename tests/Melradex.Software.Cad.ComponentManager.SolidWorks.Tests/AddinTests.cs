@@ -315,6 +315,10 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks.Tests
             Connect();
             Define(Bracket());
             var host = (SwAssembly)Open(Write("Host.sldasm", "type assembly"));
+            // another document opened and the assembly made active again: closing the new part returns to the assembly
+            Open(Write("Other.sldprt", "type part"));
+            int errors = 0;
+            _sw.ActivateDoc2(host.GetPathName(), false, ref errors);
 
             RunWithDialog<ComponentDialogCommand>(Command("InsertComponentCommandDefinition"), dialog =>
             {

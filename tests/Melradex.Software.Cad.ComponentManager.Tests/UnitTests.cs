@@ -39,7 +39,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
                 width.Value = "2,5";
                 Assert.Equal("2,5in", width.Value);
                 Assert.Throws<FormatException>(() => width.Value = "30°");
-                Assert.Throws<ArgumentOutOfRangeException>(() => width.Value = "-1in");
+                Assert.StartsWith("The value must be at least 0.", Assert.Throws<ArgumentOutOfRangeException>(() => width.Value = "-1in").Message);
 
                 var count = new PhysicalValue(5, new PhysicalUnit(""), 0, double.NaN);
                 Assert.Equal("5", count.Value);

@@ -113,6 +113,7 @@ namespace Melradex.Software.Shared.Tools.Tests
             Publish("Tool", "2026-12-14_10-00-00.zip", "secret", "app.exe", "new program");
             Assert.True(new Updater(WriteConfig("Tool", url, "secret", "")).Update());
             Assert.Equal("hello", File.ReadAllText(Path.Combine(app, "hello.txt")));
+            Assert.Empty(Directory.GetFiles(app, "*.zip"));
         }
 
         [Theory]

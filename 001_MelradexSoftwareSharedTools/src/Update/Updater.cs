@@ -153,8 +153,14 @@ namespace Melradex.Software.Shared.Tools.Update
                         if (File.Exists(Path.Combine(config.DownloadDir, latestVersion)))
                         {
                             Log("Entpacke neue Version...");
-                            Zipper.DoUnZipDir(Path.Combine(config.DownloadDir, latestVersion), config.DownloadDir, config.ZipPassword);
-                            File.Delete(Path.Combine(config.DownloadDir, latestVersion));
+                            try
+                            {
+                                Zipper.DoUnZipDir(Path.Combine(config.DownloadDir, latestVersion), config.DownloadDir, config.ZipPassword);
+                            }
+                            finally
+                            {
+                                File.Delete(Path.Combine(config.DownloadDir, latestVersion));
+                            }
                             // remove & create old dir
                             if (Directory.Exists(config.OldVersionDir))
                             {

@@ -78,7 +78,9 @@ namespace Melradex.Software.Cad.ComponentManager
                 number *= factor;
                 if (number < Minimum || number > Maximum)
                 {
-                    throw new ArgumentOutOfRangeException("value", value, string.Format("The value must lie between {0} and {1}.", Minimum, Maximum));
+                    throw new ArgumentOutOfRangeException("value", value, double.IsNaN(Maximum) ? string.Format("The value must be at least {0}.", Minimum)
+                        : double.IsNaN(Minimum) ? string.Format("The value must be at most {0}.", Maximum)
+                        : string.Format("The value must lie between {0} and {1}.", Minimum, Maximum));
                 }
                 _value = number;
             }
