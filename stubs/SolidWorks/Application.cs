@@ -245,7 +245,7 @@ namespace SolidWorks.StandIn
             OpenDocuments.RemoveAll(d => !used.Contains(d));
             _activated.Remove(doc);
             // the document that was active before the closed one becomes active again
-            if (_active == doc) _active = _activated.LastOrDefault(d => d.Visible && OpenDocuments.Contains(d));
+            if (_active == doc) _active = _activated.LastOrDefault(d => d.Visible);
         }
 
         public int CopyDocument(string sourceDoc, string destDoc, object fromChildren, object toChildren, int option)
