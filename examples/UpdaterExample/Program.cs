@@ -5,7 +5,7 @@ namespace UpdaterExample
 {
     /// <summary>
     /// Loads an update configuration and runs the updater once. Files of a new version are
-    /// activated in the current directory.
+    /// activated in the program's folder, by the console updater in the current directory.
     /// </summary>
     internal static class Program
     {

@@ -345,6 +345,21 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks.Tests
             Assert.Equal(new[] { "Edit Component" }, host.UndoRecords);
         }
 
+        [Fact]
+        public void EditReadsTheValuesOfComponentsInSubAssemblies()
+        {
+            Connect();
+            Bracket();
+            Write("Sub.sldasm", "type assembly", "component FullyResolved - Bracket.sldprt");
+            Define(Write("Frame.sldasm", "type assembly", "component FullyResolved - Sub.sldasm"));
+            Create("Frame100", "100");
+            string shown = null;
+
+            RunWithDialog<ComponentDialogCommand>(Command("EditComponentCommandDefinition"), dialog => shown = dialog.Values[0].Text);
+
+            Assert.Equal("100", shown);
+        }
+
         [Theory]
         [InlineData(false, "The active part is not a component.")]
         [InlineData(true, "The selected part is not a component.")]

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
@@ -40,6 +41,16 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Tests
             Assert.True(crypter.Initialize("nmlkjihgfedcba9876543210"));
             Assert.NotEqual(cipher, crypter.Encrypt(plain));
             Assert.Equal(plain, crypter.Decrypt(crypter.Encrypt(plain)));
+            new Crypter().Dispose();
+        }
+
+        [Fact]
+        public void BinarySerializerReadsBackStoredValuesButNoOtherTypes()
+        {
+            BinarySerializer.GetSerializedValue(new List<double?> { 1.5, null }, out byte[] image, out string message);
+            Assert.Equal(new double?[] { 1.5, null }, (List<double?>)BinarySerializer.GetDeserializedValue(image));
+            BinarySerializer.GetSerializedValue(new System.Version(1, 2), out image, out message);
+            Assert.Throws<SerializationException>(() => BinarySerializer.GetDeserializedValue(image));
         }
 
         [Fact]
@@ -92,7 +103,25 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Tests
             Assert.Same(failure, args.Error);
         }
 
-        private static AsyncCompletedEventArgs Run(Action<IProgressStatus> action, IProgressStatus progress)
+        [Fact]
+        public void AsyncCommandIgnoresAnExecuteWhileItRuns()
+        {
+            var release = new ManualResetEventSlim();
+            var runs = 0;
+            var args = Run(p =>
+            {
+                Interlocked.Increment(ref runs);
+                release.Wait();
+            }, new ProgressStatus(), command =>
+            {
+                command.Execute(new ProgressStatus());
+                release.Set();
+            });
+            Assert.Null(args.Error);
+            Assert.Equal(1, runs);
+        }
+
+        private static AsyncCompletedEventArgs Run(Action<IProgressStatus> action, IProgressStatus progress, Action<AsyncDelegateCommand> whileRunning = null)
         {
             // Completion is posted to the thread pool, not to a test runner context that may be busy.
             SynchronizationContext.SetSynchronizationContext(null);
@@ -101,6 +130,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Tests
             progress.AsyncCompleted += (s, e) => { result = e; done.Set(); };
             var command = new AsyncDelegateCommand(action);
             command.Execute(progress);
+            whileRunning?.Invoke(command);
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
             Assert.False(command.IsActive);
             return result;

@@ -63,6 +63,22 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Tests
         }
 
         [Fact]
+        public void FailedActivationIsReportedAndKeepsTheWorkingCopy()
+        {
+            Locator.Ensure();
+            var provider = CreateProvider("v1");
+            provider.Initialize();
+            var copy = Path.Combine(provider.DatabaseFolderPath, provider.DatabaseName + ".sdf");
+            File.WriteAllText(copy, "v2");
+            using (File.Open(provider.DatabaseFullFilename, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.Throws<InvalidOperationException>(() => provider.Terminate(true));
+            }
+
+            Assert.Equal("v2", File.ReadAllText(copy));
+        }
+
+        [Fact]
         public void WorkingCopyIsDiscardedWithoutMakingItLive()
         {
             var provider = CreateProvider("v1");

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,8 +13,9 @@ using Xunit;
 namespace Melradex.Software.Shared.Tools.Tests
 {
     /// <summary>
-    /// The updaters activate files in the current directory, so each test runs in its own program
-    /// folder; they run one after another, and not beside the other WinForms tests.
+    /// The updater activates files in the program's folder and the console updater in the current
+    /// directory, so each test has its own program folder, which is also the current directory;
+    /// they run one after another, and not beside the other WinForms tests.
     /// </summary>
     [Collection("WinForms")]
     public class UpdaterTests : IDisposable
@@ -48,12 +50,12 @@ namespace Melradex.Software.Shared.Tools.Tests
             Publish("Tool", "2026-12-13_10-00-00.zip", "secret", "app.exe", "new program");
             string config = WriteConfig("Tool", Serve(), "secret", "");
 
-            Assert.True(new Updater(config).Update());
+            Assert.True(RunProgram(config));
             Assert.Equal("new program", File.ReadAllText(Path.Combine(app, "app.exe")));
             Assert.Equal("old program", File.ReadAllText(Path.Combine(app, "old", "app.exe")));
             Assert.Equal("2026-12-13_10-00-00", File.ReadAllLines(Path.Combine(app, "download", "current.txt"))[0]);
 
-            Assert.False(new Updater(config).Update());
+            Assert.False(RunProgram(config));
             Assert.Equal("new program", File.ReadAllText(Path.Combine(app, "app.exe")));
         }
 
@@ -64,9 +66,9 @@ namespace Melradex.Software.Shared.Tools.Tests
             string config = WriteConfig("My_Tool", Serve(), "secret", "<UseVersionForUpdate>true</UseVersionForUpdate>");
 
             Assert.False(new Updater(config).Update());
-            Assert.True(new Updater(config).Update("1.9.0.0"));
+            Assert.True(RunProgram(config, "1.9.0.0"));
             Assert.Equal("1.10", File.ReadAllText(Path.Combine(app, "app.exe")));
-            Assert.False(new Updater(config).Update("1.10.0.0"));
+            Assert.False(RunProgram(config, "1.10.0.0"));
         }
 
         [Fact]
@@ -75,7 +77,7 @@ namespace Melradex.Software.Shared.Tools.Tests
             Publish("Tool", "2026-12-13_10-00-00.zip", null, "app.dll", "from share");
             string config = WriteConfig("Tool", dist, "", "<UncUrl>true</UncUrl>");
 
-            Assert.True(new Updater(config).Update());
+            Assert.True(RunProgram(config));
             Assert.Equal("from share", File.ReadAllText(Path.Combine(app, "app.dll")));
         }
 
@@ -108,10 +110,10 @@ namespace Melradex.Software.Shared.Tools.Tests
             File.WriteAllText(Path.Combine(app, "hello.txt"), "hello");
             Publish("Tool", "2026-12-13_10-00-00.zip", "secret", "hello.txt", "hello");
             string url = Serve();
-            Assert.False(new Updater(WriteConfig("Tool", url, "wrong", "")).Update());
+            Assert.False(RunProgram(WriteConfig("Tool", url, "wrong", "")));
 
             Publish("Tool", "2026-12-14_10-00-00.zip", "secret", "app.exe", "new program");
-            Assert.True(new Updater(WriteConfig("Tool", url, "secret", "")).Update());
+            Assert.True(RunProgram(WriteConfig("Tool", url, "secret", "")));
             Assert.Equal("hello", File.ReadAllText(Path.Combine(app, "hello.txt")));
             Assert.Empty(Directory.GetFiles(app, "*.zip"));
         }
@@ -124,6 +126,30 @@ namespace Melradex.Software.Shared.Tools.Tests
             string file = Path.Combine(root, "update.xml");
             if (config != null) File.WriteAllText(file, config);
             Assert.False(new UpdaterConsole(file).Update());
+        }
+
+        /// <summary>
+        /// Runs the example program from the program folder, started in another directory, and tells
+        /// whether it reports an update.
+        /// </summary>
+        private bool RunProgram(params string[] args)
+        {
+            foreach (string file in new[] { "UpdaterExample.exe", "Melradex.Software.Shared.Tools.dll", "ICSharpCode.SharpZipLib.dll" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(app, file), true);
+            }
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "UpdaterExample.exe") + "\" \"" + string.Join("\" \"", args) + "\"")
+            {
+                WorkingDirectory = root,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (Process program = Process.Start(start))
+            {
+                string output = program.StandardOutput.ReadToEnd();
+                program.WaitForExit();
+                return output.Contains("Updated:");
+            }
         }
 
         /// <summary>

@@ -172,10 +172,11 @@ namespace Melradex.Software.Shared.Tools.Update
                             Log("Neue Version wird aktiviert...");
                             foreach (string fileT in Directory.GetFiles(config.DownloadDir))
                             {
-                                string fileTmp = GetFileName(fileT);
+                                // the program's folder, wherever the program was started from
+                                string fileTmp = Path.Combine(Application.StartupPath, GetFileName(fileT));
                                 if (File.Exists(fileTmp))
                                 {
-                                    File.Move(fileTmp, Path.Combine(config.OldVersionDir, fileTmp));
+                                    File.Move(fileTmp, Path.Combine(config.OldVersionDir, GetFileName(fileT)));
                                 }
                                 File.Move(fileT, fileTmp);
                             }
@@ -207,8 +208,9 @@ namespace Melradex.Software.Shared.Tools.Update
                     return false;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log("Fehler: " + ex.Message);
                 return false;
             }
             finally
@@ -239,7 +241,7 @@ namespace Melradex.Software.Shared.Tools.Update
             return vOld < vNew;
         }
 
-        private static bool IsPlainFileName(string name)
+        internal static bool IsPlainFileName(string name)
         {
             if (string.IsNullOrEmpty(name) || name == "." || name == "..")
             {

@@ -113,6 +113,10 @@ namespace Melradex.Software.Shared.Tools.Update
                     String latestVersionStr = sr.ReadLine();
                     sr.Close();
                     File.Delete(Path.Combine(downloadDir, "latest.txt"));
+                    if (!Updater.IsPlainFileName(latestVersionStr))
+                    {
+                        return false;
+                    }
 
                     DateTime latestVersion = ParseDateStr(latestVersionStr.Replace(".zip", ""));
                     Log("Latest version: " + latestVersionStr.Replace(".zip", ""));

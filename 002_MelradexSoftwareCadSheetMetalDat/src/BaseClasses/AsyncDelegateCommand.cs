@@ -63,6 +63,12 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         /// </remarks>
         public void Execute(IProgressStatus progress)
         {
+            // A call while the delegate still runs is ignored: the worker runs one delegate at a time.
+            if (this.backgroundWorker.IsBusy)
+            {
+                return;
+            }
+
             this.IsActive = true;
             this.backgroundWorker.RunWorkerAsync(progress);
         }

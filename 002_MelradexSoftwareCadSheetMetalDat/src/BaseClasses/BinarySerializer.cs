@@ -99,7 +99,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         #region Binder
 
         /// <summary>
-        /// Determines, however, that no additional type checks are performed on deserialization.
+        /// Binds only the types a stored value is made of: this product's types, primitive values,
+        /// strings, generic collections, nullable values and type references.
         /// </summary>
         sealed class DeserializationBinder : SerializationBinder
         {
@@ -115,9 +116,36 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
             /// <returns>
             /// The type of the object the formatter creates a new instance of.
             /// </returns>
+            /// <exception cref="SerializationException">The stream names any other type.</exception>
             public override Type BindToType(string assemblyName, string typeName)
             {
-                return Type.GetType(String.Format("{0}, {1}", typeName, assemblyName));
+                Type type = Type.GetType(String.Format("{0}, {1}", typeName, assemblyName));
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException(String.Format("The type {0} is not deserialized.", typeName));
+                }
+
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+
+                if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsAllowed))
+                {
+                    return false;
+                }
+
+                return type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string)
+                    || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(Guid)
+                    || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>))
+                    || type.Namespace == "System.Collections.Generic" || type.Namespace == "System.Collections.ObjectModel"
+                    || type.FullName == "System.UnitySerializationHolder"
+                    || type.Assembly.GetName().Name.StartsWith("Melradex.", StringComparison.Ordinal);
             }
         }
 

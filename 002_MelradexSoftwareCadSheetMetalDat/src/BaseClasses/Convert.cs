@@ -53,7 +53,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         {
             var localization = ServiceLocator.Current.GetInstance<ILocalization>();
             defaultBendAngleMeasuringMethod =
-                 localization.GetLocalizedMelradexMessage(60786, "MelradexSheetMetalDataEditor");
+                 localization.GetLocalizedMelradexMessage(60786, "Standard");
             bendAngleBendAngleMeasuringMethod =
                 localization.GetLocalizedMelradexMessage(60787, "Biegewinkel");
             inclusiveAngleBendAngleMeasuringMethod =

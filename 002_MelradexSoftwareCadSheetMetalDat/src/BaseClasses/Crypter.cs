@@ -34,10 +34,20 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
             tDes.Mode = CipherMode.CBC;
 
             int keysize = sKey.Length;
+            if (!tDes.ValidKeySize(keysize * 8))
+            {
+                return false;
+            }
+
             this.key = new byte[keysize];
             for (int i = 0, il = this.key.Length; i < il; i++)
             {
-                // Get from unicode
+                // Get from unicode; a character beyond one byte makes no valid key
+                if (sKey[i] > byte.MaxValue)
+                {
+                    return false;
+                }
+
                 this.key[i] = System.Convert.ToByte(sKey[i]);
             }
 
@@ -61,7 +71,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         public ulong Reset()
         {
             key = null;
-            tDes.Clear();
+            if (tDes != null)
+            {
+                tDes.Clear();
+            }
+
             tDes = null;
             this.isInitialized = false;
             return 0;
@@ -81,7 +95,12 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
                 // Convert the string into a byte array
                 byte[] data = Unicode.GetBytes(sPlainStr);
                 // Encrypt the data
-                byte[] encData = this.tDes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length);
+                byte[] encData;
+                using (ICryptoTransform encryptor = this.tDes.CreateEncryptor())
+                {
+                    encData = encryptor.TransformFinalBlock(data, 0, data.Length);
+                }
+
                 // Convert to hex
                 byte[] hexEncData = ToHexcode(encData);
                 // Return the string
@@ -112,7 +131,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
                 var decodedData = FromHexcode(BinaryData);
 
                 // Decrypt the data
-                var encResult = tDes.CreateDecryptor().TransformFinalBlock(decodedData, 0, decodedData.Length);
+                byte[] encResult;
+                using (ICryptoTransform decryptor = tDes.CreateDecryptor())
+                {
+                    encResult = decryptor.TransformFinalBlock(decodedData, 0, decodedData.Length);
+                }
                 
                 // Return the string
                 sPlainStr = Unicode.GetString(encResult).TrimEnd("\0".ToCharArray());

@@ -193,8 +193,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Utility
 
                     try
                     {
-                        // If this copy fails, the error is logged and the live file keeps its
-                        // previous contents. The caller is not told.
+                        // If this copy fails, the error is logged, the live file keeps its previous
+                        // contents and the caller is told, so the working copy is not taken as saved.
                         File.Copy(this.WorkingCopyDatabaseFilename, this.DatabaseFullFilename, true);
                         if (logger != null)
                         {
@@ -207,6 +207,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Utility
                         {
                             logger.Log(exception.Message, Category.Exception, Priority.High);
                         }
+
+                        throw new InvalidOperationException("Failed to activate the modified database.");
                     }
                 }
             }

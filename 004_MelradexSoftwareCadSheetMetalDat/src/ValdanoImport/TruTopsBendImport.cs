@@ -1288,10 +1288,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
                             if(toolPistonGroup != null && toolDieGroup != null && sheet != null)
                             {
-                                // The key is a plain concatenation with no separator. For example,
-                                // "A1" + "B" + "C" and "A" + "1B" + "C" both give "A1BC" and share
-                                // one entry.
-                                var dictKey = materialName + tpGroupId + tdGroupId;
+                                // The parts are separated by a tab, so "A1" + "B" + "C" and
+                                // "A" + "1B" + "C" give different keys.
+                                var dictKey = materialName + "\t" + tpGroupId + "\t" + tdGroupId;
                                 IToolGroupBending toolGroupBending = null;
                                 // The first row for a sheet and group pair replaces one existing
                                 // bending from the repository with a fresh one. Later rows for the

@@ -95,7 +95,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             {
                 // Ordinal comparison, so a change notification is raised only when the text really
                 // changes.
-                if (!this.statusMessage.Equals(value, System.StringComparison.Ordinal))
+                if (!string.Equals(this.statusMessage, value, System.StringComparison.Ordinal))
                 {
                     this.statusMessage = value;
                     this.OnPropertyChanged(() => this.StatusMessage);

@@ -163,12 +163,13 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             s = "0" +
                 CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-            // Same labelling for angles, with keys 0 to MaxAngleDecimalPlaces.
+            // Same labelling for angles, with keys 0 to MaxAngleDecimalPlaces; the tenth digit is
+            // a 0, so each label has exactly i digits.
             for (int i = 0; i <= MaxAngleDecimalPlaces; i++)
             {
                 if (i > 0)
                 {
-                    s += i.ToString();
+                    s += (i % 10).ToString();
                     this.availableAngleDecimalPlaces.Add(i, s);
                 }
                 else

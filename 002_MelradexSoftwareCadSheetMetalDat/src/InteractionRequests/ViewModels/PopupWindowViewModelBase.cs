@@ -152,12 +152,14 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         }
         protected virtual void OkAction()
         {
-            // Result becomes Ok before the check, so a refused OK still leaves Ok recorded while
-            // the window stays open.
-            Result = DialogResult.Ok;
-            if (this.CanOkAction() && (this.HostWindow != null))
+            // Only an accepted OK records Ok, so a refused OK leaves the result open.
+            if (this.CanOkAction())
             {
-                this.HostWindow.Close();
+                Result = DialogResult.Ok;
+                if (this.HostWindow != null)
+                {
+                    this.HostWindow.Close();
+                }
             }
         }
         /// <summary>
@@ -336,7 +338,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         {
             if ((propertiesErrorData.ContainsKey(propertyName) == true))
             {
-				if (propertiesErrorData[propertyName].Equals(errorMessage, StringComparison.Ordinal) == false)
+				if (string.Equals(propertiesErrorData[propertyName], errorMessage, StringComparison.Ordinal) == false)
                 {
                     propertiesErrorData[propertyName] = errorMessage;
 

@@ -200,9 +200,16 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
                 {
                     this.builder.InitialCatalog = value ?? string.Empty;
                     this.OnPropertyChanged(() => this.SelectedDatabaseName);
-                    // Selecting a database counts as AllOk without a new test; an empty name sets
-                    // NoDatabaseSelected.
-                    this.CurrentStatus = string.IsNullOrEmpty(this.builder.InitialCatalog) ? Status.NoDatabaseSelected : Status.AllOk;
+                    // Selecting a database of a tested connection counts as AllOk; after a change of
+                    // the credentials it stays untested. An empty name sets NoDatabaseSelected.
+                    if (string.IsNullOrEmpty(this.builder.InitialCatalog))
+                    {
+                        this.CurrentStatus = Status.NoDatabaseSelected;
+                    }
+                    else if (this.CurrentStatus != Status.ConnectionIsUntested)
+                    {
+                        this.CurrentStatus = Status.AllOk;
+                    }
                 }
             }
         }

@@ -69,12 +69,12 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
             ModelDoc2 targetDoc = null;
             try
             {
-                // The dictionary keys are template paths; a template used twice makes Add throw
-                // and nothing is copied.
+                // The dictionary keys are template paths; a template used twice names the same
+                // target, so it is copied once.
                 var templatesToCopy = new Dictionary<string, string>();
                 foreach (var comp in _newComponent.Components)
                 {
-                    templatesToCopy.Add(comp.TemplateFile.FullName,comp.File.FullName);
+                    templatesToCopy[comp.TemplateFile.FullName] = comp.File.FullName;
                 }
 
                 // All templates are copied and their references redirected before the root is

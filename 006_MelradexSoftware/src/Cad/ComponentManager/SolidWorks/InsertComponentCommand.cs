@@ -106,11 +106,11 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 
 			//Store the components as files in the local file system
 			Dictionary<string, string> fileNames = new Dictionary<string, string>();
-			// Maps each template path to its target path. A duplicate template path makes Add
-			// throw.
+			// Maps each template path to its target path. A template used twice names the same
+			// target, so it is copied once.
 			foreach (ComponentDoc c in _newComponent.Components)
 			{
-				fileNames.Add(c.TemplateFile.FullName, c.File.FullName);
+				fileNames[c.TemplateFile.FullName] = c.File.FullName;
 			}
 			addin.SolidWorks.CopyDocumentsAndReplaceReferences(fileNames);
 

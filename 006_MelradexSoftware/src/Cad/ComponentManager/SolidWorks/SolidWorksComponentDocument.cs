@@ -193,8 +193,8 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
             if (IsAssembly)
             {
                 AssemblyDoc assemblyDoc = (AssemblyDoc)ModelDocument;
-                // GetComponents(true) returns only top-level occurrences; nested sub-assemblies
-                // are not walked here.
+                // GetComponents(true) returns only top-level occurrences; GetItemNamesAndValues
+                // walks the tagged sub-assemblies below them.
                 object[] allOccurrences = (object[])assemblyDoc.GetComponents(true);
 
                 if (allOccurrences != null)
@@ -237,17 +237,8 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                             SolidWorksComponentDocument swComponentDocument = new SolidWorksComponentDocument(partModelDoc, ComponentManager);
 
                             // Only occurrences tagged as components contribute file locations and
-                            // parameter values.
-                            if (swComponentDocument.IsComponent)
-                            {
-                                ComponentDoc newlocation = null;
-                                if (componentDocuments.TryGetValue(swComponentDocument.ItemGuid, out newlocation))
-                                {
-                                    newlocation.File = new System.IO.FileInfo(swComponentDocument.ModelDocument.GetPathName());
-                                }
-
-                                GetParameterValues(swComponentDocument.ModelDocument, ref componentParameters);
-                            }
+                            // parameter values, those of their own tagged occurrences included.
+                            GetItemNamesAndValues(swComponentDocument, componentDocuments, ref componentParameters);
                         }
                     }
                 }

@@ -348,9 +348,8 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 
                     if (foundFeatures.HasFound == true)
                     {
-                        // This compares the paths exactly, unlike the case-insensitive lookup
-                        // above, so a difference in case takes the activation branch instead.
-                        if (progressDocument.ModelDocument.GetPathName() == component.RootComponent.TemplateFile.FullName)
+                        // The paths are compared without case, as in the lookup above.
+                        if (string.Equals(progressDocument.ModelDocument.GetPathName(), component.RootComponent.TemplateFile.FullName, StringComparison.OrdinalIgnoreCase))
                         {
                             /* Case 1: Document is the template root => Move component attribute to position in feature tree before mold base. */
 
@@ -394,9 +393,11 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                         int warning = 0;
                         int error = 0;
 
-                        // Here warning and error are passed in the reverse order of the Save3 call
-                        // in Execute, and the result of Save3 is not checked.
-                        progressDocument.ModelDocument.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref warning, ref error);
+                        // A failed save is reported and the document stays open with its changes.
+                        if (!progressDocument.ModelDocument.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref error, ref warning))
+                        {
+                            throw new System.ApplicationException("Failed to save document '" + progressDocument.ModelDocument.GetPathName() + "'");
+                        }
 
                         /* Close SolidWorks document */
 
