@@ -105,14 +105,14 @@ namespace Melradex.Software.Shared.Tools.Notify
       {
         // Only EnqueueBalloon adds to the queue and it always adds this type, so the cast does not
         // yield null.
-        MelradexNotifyBallonQueueItem wItem = balloonQueue.Dequeue() as MelradexNotifyBallonQueueItem;
+        MelradexNotifyBallonQueueItem item = balloonQueue.Dequeue() as MelradexNotifyBallonQueueItem;
         // The timer always runs at least 2000 ms, so a balloon with Timeout 500 still holds the
         // queue for 2 s, and Timeout 5000 holds it for 5 s.
-        timer.Interval =  Math.Max(2000, wItem.Timeout);
+        timer.Interval =  Math.Max(2000, item.Timeout);
         // Started before the balloon shows: showing it closes the previous one, and that closed event
         // must find the timer running or it would show the next item at once.
         timer.Start();
-        notifyIcon.ShowBalloonTip(wItem.Timeout, wItem.Title, wItem.Text, wItem.Icon);
+        notifyIcon.ShowBalloonTip(item.Timeout, item.Title, item.Text, item.Icon);
       }
     }
 

@@ -95,8 +95,8 @@ namespace Melradex.Software.Shared.Tools.Update
             {
                 if (!config.UpdateDialogOnlyWhenUpdating)
                 {
-                    Thread tsdt = new Thread(new ThreadStart(ShowUpdateDialog));
-                    tsdt.Start();
+                    Thread dialogThread = new Thread(new ThreadStart(ShowUpdateDialog));
+                    dialogThread.Start();
                     Application.DoEvents(); Thread.Sleep(50); Application.DoEvents();
                 }
                 Log("Suche nach Aktualisierungen...");
@@ -132,8 +132,8 @@ namespace Melradex.Software.Shared.Tools.Update
                     {// its the newer version
                         if (config.UpdateDialogOnlyWhenUpdating)
                         {
-                            Thread tsdt = new Thread(new ThreadStart(ShowUpdateDialog));
-                            tsdt.Start();
+                            Thread dialogThread = new Thread(new ThreadStart(ShowUpdateDialog));
+                            dialogThread.Start();
                             Application.DoEvents(); Thread.Sleep(50); Application.DoEvents();
                         }
                         Log("Neue Version gefunden, starte Download...");
@@ -170,15 +170,15 @@ namespace Melradex.Software.Shared.Tools.Update
                             Directory.CreateDirectory(config.OldVersionDir);
                             // move new version
                             Log("Neue Version wird aktiviert...");
-                            foreach (string fileT in Directory.GetFiles(config.DownloadDir))
+                            foreach (string newFile in Directory.GetFiles(config.DownloadDir))
                             {
                                 // the program's folder, wherever the program was started from
-                                string fileTmp = Path.Combine(Application.StartupPath, GetFileName(fileT));
-                                if (File.Exists(fileTmp))
+                                string currentFile = Path.Combine(Application.StartupPath, GetFileName(newFile));
+                                if (File.Exists(currentFile))
                                 {
-                                    File.Move(fileTmp, Path.Combine(config.OldVersionDir, GetFileName(fileT)));
+                                    File.Move(currentFile, Path.Combine(config.OldVersionDir, GetFileName(newFile)));
                                 }
-                                File.Move(fileT, fileTmp);
+                                File.Move(newFile, currentFile);
                             }
                             if (!config.UseVersionForUpdate)
                             {

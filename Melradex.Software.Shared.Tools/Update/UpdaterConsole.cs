@@ -194,9 +194,9 @@ namespace Melradex.Software.Shared.Tools.Update
                 }
                 return false;
             }
-            catch (Exception la_ex)
+            catch (Exception ex)
             {
-                Log("ERROR: " + la_ex.Message);
+                Log("ERROR: " + ex.Message);
                 return false;
             }
         }
