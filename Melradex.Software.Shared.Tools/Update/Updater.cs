@@ -50,8 +50,8 @@ namespace Melradex.Software.Shared.Tools.Update
             }
 
             config.DistHost = config.DistHost.TrimEnd('\\', '/');
-            config.DownloadDir = System.IO.Path.Combine(Application.StartupPath, config.DownloadDir.TrimEnd('\\', '/'));
-            config.OldVersionDir = System.IO.Path.Combine(Application.StartupPath, config.OldVersionDir.TrimEnd('\\', '/'));
+            config.DownloadDir = Path.Combine(Application.StartupPath, config.DownloadDir.TrimEnd('\\', '/'));
+            config.OldVersionDir = Path.Combine(Application.StartupPath, config.OldVersionDir.TrimEnd('\\', '/'));
             
             enabled = config.Enabled;
         }

@@ -1,5 +1,4 @@
 using Melradex.Software.Shared.Tools.Download;
-using Melradex.Software.Shared.Tools.Update;
 using Melradex.Software.Shared.Tools.Zip;
 using System;
 using System.Globalization;
