@@ -208,7 +208,7 @@ namespace Melradex.Software.Shared.Tools.Update
         private DateTime ParseDateStr(String s)
         {
             if (!String.IsNullOrEmpty(s))
-                return DateTime.ParseExact(s, @"yyyy-MM-dd_HH-mm-ss", CultureInfo.InvariantCulture);
+                return DateTime.ParseExact(s, Updater.DATETIMEPATTERN, CultureInfo.InvariantCulture);
             else
                 return new DateTime(0);
         }
