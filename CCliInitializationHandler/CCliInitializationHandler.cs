@@ -33,14 +33,14 @@ public class CCliInitializationHandler : IDisposable
         // Requests from any other assembly are left unresolved.
         if (sheetMetalAssembly == requestingAssembly)
         {
-            string argsName = args.Name.Split(new char[] { ',', '\u0001' })[0];
+            string assemblyName = args.Name.Split(new char[] { ',', '\u0001' })[0];
             // Looks in "lib" beside the add-in's folder, so an add-in at C:\A\bin\Add.dll gives
             // C:\A\lib\Name.dll.
-            string varDLLName = Path.Combine(Path.Combine(Path.GetDirectoryName(
-                Path.GetDirectoryName(sheetMetalAssembly.Location)), "lib"), argsName + ".dll");
-            if (File.Exists(varDLLName))
+            string dllPath = Path.Combine(Path.Combine(Path.GetDirectoryName(
+                Path.GetDirectoryName(sheetMetalAssembly.Location)), "lib"), assemblyName + ".dll");
+            if (File.Exists(dllPath))
             {
-                result = Assembly.LoadFrom(varDLLName);
+                result = Assembly.LoadFrom(dllPath);
             }
         }
         // Null tells the runtime this handler could not resolve the name.
