@@ -45,16 +45,14 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         /// <param name="errorMessage">An input output parameter
         /// which is filled with an error if there is any.</param>
         /// <returns>True if value is null or greater or equal than 0, otherwise false.</returns>
-        public static bool CheckValueIsNullOrPositive(
-            int?
-            value, out string errorMessage)
+        public static bool CheckValueIsNullOrPositive(int? value, out string errorMessage)
         {
             bool result = false;
 
             // Shortening won't be taken over if, the value has not a valid number.
             if (value.HasValue)
             {
-                if (value >= 0 ? false : value.HasValue)
+                if (value < 0)
                 {
                     errorMessage = GetLocalization().GetLocalizedMelradexMessage(60477, "Shortening has to be greater or equal than 0.");
                 }
