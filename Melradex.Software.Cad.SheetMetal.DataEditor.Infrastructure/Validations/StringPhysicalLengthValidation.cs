@@ -48,8 +48,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Validations
 
                 if (bindingExpression != null)
                 {
-                    var item = (bindingExpression.DataItem as DataRowView);
-                    var rowView = item;
+                    var rowView = bindingExpression.DataItem as DataRowView;
                     if (rowView != null)
                     {
                         if (string.IsNullOrEmpty(rowView.Row.RowError))
