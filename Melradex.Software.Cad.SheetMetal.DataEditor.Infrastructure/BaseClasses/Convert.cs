@@ -96,13 +96,13 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         /// Converts a bend angle measuring method
         /// into a string.
         /// </summary>
-        /// <param name="name">The bend angle measuring method.</param>
+        /// <param name="measuringMethod">The bend angle measuring method.</param>
         /// <returns>
         /// The corresponding bend angle measuring method as string.
         /// </returns>
-        public static string ConvertToString(BendAngleMeasuringMethod name)
+        public static string ConvertToString(BendAngleMeasuringMethod measuringMethod)
         {
-            switch (name)
+            switch (measuringMethod)
             {
                 case BendAngleMeasuringMethod.BendAngle:
                     return bendAngleBendAngleMeasuringMethod;
@@ -142,13 +142,13 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
         /// Converts a machine bend type
         /// into a string.
         /// </summary>
-        /// <param name="name">The machine bend type.</param>
+        /// <param name="bendType">The machine bend type.</param>
         /// <returns>
         /// The corresponding machine bend type as string.
         /// </returns>
-        public static string ConvertToString(Constants.MachineBendType name)
+        public static string ConvertToString(Constants.MachineBendType bendType)
         {
-            switch (name)
+            switch (bendType)
             {
                 case Constants.MachineBendType.ToolPairBendMachine:
                     return toolPairMachineBendType;
