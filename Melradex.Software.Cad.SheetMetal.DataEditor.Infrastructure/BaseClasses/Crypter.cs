@@ -131,14 +131,14 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.BaseClasses
                 var decodedData = FromHexcode(BinaryData);
 
                 // Decrypt the data
-                byte[] encResult;
+                byte[] decResult;
                 using (ICryptoTransform decryptor = tDes.CreateDecryptor())
                 {
-                    encResult = decryptor.TransformFinalBlock(decodedData, 0, decodedData.Length);
+                    decResult = decryptor.TransformFinalBlock(decodedData, 0, decodedData.Length);
                 }
                 
                 // Return the string
-                sPlainStr = Unicode.GetString(encResult).TrimEnd("\0".ToCharArray());
+                sPlainStr = Unicode.GetString(decResult).TrimEnd("\0".ToCharArray());
             }
             else
             {
