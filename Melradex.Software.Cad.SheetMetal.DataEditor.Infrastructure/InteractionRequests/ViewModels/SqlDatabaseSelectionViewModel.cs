@@ -148,7 +148,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
                     // Null is stored as an empty string, and the database list is reloaded before
                     // listeners are told about the new server.
                     this.builder.DataSource = value ?? string.Empty;
-                    this.UpdataAllDatabaseNames();
+                    this.UpdateAllDatabaseNames();
                     this.OnPropertyChanged(() => this.SelectedSqlServerName);
                 }
             }
@@ -492,7 +492,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         {
             if (this.CanTestConnectionAction())
             {
-                this.UpdataAllDatabaseNames();
+                this.UpdateAllDatabaseNames();
                 if (this.CurrentStatus == Status.AllOk)
                 {
                     this.requestProvider.Notification(this.localization.GetLocalizedMelradexMessage(60512, "Verbindungstest war erfolgreich."));
@@ -535,7 +535,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
             return string.Empty;
         }
 
-        private void UpdataAllDatabaseNames()
+        private void UpdateAllDatabaseNames()
         {
             var dbNames = new List<string>();
             // The list and the selection are cleared first, so a failed connection leaves no names
