@@ -18,11 +18,11 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
 
         protected readonly DelegateCommand okCommand;
         protected readonly DelegateCommand cancelCommand;
-        protected readonly DelegateCommand YesCommand;
-        protected readonly DelegateCommand NoCommand;
+        protected readonly DelegateCommand yesCommand;
+        protected readonly DelegateCommand noCommand;
         protected readonly DelegateCommand saveCommand;
         protected readonly DelegateCommand discardCommand;
-        protected readonly DelegateCommand ApplyCommand;
+        protected readonly DelegateCommand applyCommand;
 
         private readonly DelegateCommand closedCommand;
         private readonly DelegateCommand closingCommand;
@@ -42,13 +42,13 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
             okCommand = new DelegateCommand(OkAction, CanOkAction);
             cancelCommand = new DelegateCommand(CancelAction, CanCancelAction);
 
-            YesCommand = new DelegateCommand(YesAction, CanYesAction);
-            NoCommand = new DelegateCommand(NoAction, CanNoAction);
+            yesCommand = new DelegateCommand(YesAction, CanYesAction);
+            noCommand = new DelegateCommand(NoAction, CanNoAction);
 
             saveCommand = new DelegateCommand(SaveAction, CanSaveAction);
             discardCommand = new DelegateCommand(DiscardAction, CanDiscardAction);
 
-            ApplyCommand = new DelegateCommand(ApplyAction, CanApplyAction);
+            applyCommand = new DelegateCommand(ApplyAction, CanApplyAction);
 
             closedCommand = new DelegateCommand(ClosedAction);
             closingCommand = new DelegateCommand(ClosingAction, CanClosingAction);
@@ -210,7 +210,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         }
         protected void RaiseCanYesActionChanged()
         {
-            YesCommand.RaiseCanExecuteChanged();
+            yesCommand.RaiseCanExecuteChanged();
         }
 
 
@@ -231,7 +231,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         }
         protected void RaiseCanNoActionChanged()
         {
-            NoCommand.RaiseCanExecuteChanged();
+            noCommand.RaiseCanExecuteChanged();
         }
 
         protected virtual bool CanSaveAction()
@@ -290,7 +290,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         }
         protected void RaiseCanApplyActionChanged()
         {
-            ApplyCommand.RaiseCanExecuteChanged();
+            applyCommand.RaiseCanExecuteChanged();
         }
 
         protected virtual void ClosedAction()
