@@ -235,7 +235,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
       var confirmationViewModel = new ConfirmationViewModel()
       {
         Message = confirmationText,
-        AnwserType = confirmationType
+        AnswerType = confirmationType
       };
 
       confirmationInteractionRequest.Raise(new Notification { Content = confirmationViewModel, Title = Localization.GetLocalizedMelradexMessage(60415, "Bestätigen") }, notification =>
@@ -252,7 +252,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
       var confirmationViewModel = new DiscardOrSaveConfirmationViewModel
       {
         Message = confirmationText,
-        AnwserType = confirmationType
+        AnswerType = confirmationType
       };
 
       discardOrSaveConfirmationInteractionRequest.Raise(new Notification { Content = confirmationViewModel, Title = Localization.GetLocalizedMelradexMessage(60415, "Bestätigen") }, notification =>

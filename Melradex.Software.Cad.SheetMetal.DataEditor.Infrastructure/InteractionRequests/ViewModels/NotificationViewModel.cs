@@ -47,7 +47,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
 
         #region Properties
         public ICommand CancelCommand { get { return cancelCommand; } }
-        public Constants.ConfirmationType AnwserType { get; set; }
+        public Constants.ConfirmationType AnswerType { get; set; }
 
         #endregion
 
@@ -81,7 +81,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interaction
         public ICommand SaveCommand { get { return saveCommand; } }
         public ICommand DiscardCommand { get { return discardCommand; } }
         public ICommand CancelCommand { get { return cancelCommand; } }
-        public Constants.SaveConfirmationType AnwserType { get; set; }
+        public Constants.SaveConfirmationType AnswerType { get; set; }
 
         #endregion
 
