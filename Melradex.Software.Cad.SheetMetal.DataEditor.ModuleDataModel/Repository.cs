@@ -95,9 +95,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleDataModel
             return new MachineBending { Machine = machine, Sheet = sheet };
         }
 
-        public IMachineBendingProductionRadius CreateMachineBendingProductionRadius(IMachineBending machineBending, double inclusiveAngel, double productionRadius)
+        public IMachineBendingProductionRadius CreateMachineBendingProductionRadius(IMachineBending machineBending, double inclusiveAngle, double productionRadius)
         {
-            return new MachineBendingProductionRadius { MachineBending = machineBending, InclusiveAngle = inclusiveAngel, ProductionRadius = productionRadius };
+            return new MachineBendingProductionRadius { MachineBending = machineBending, InclusiveAngle = inclusiveAngle, ProductionRadius = productionRadius };
         }
 
         public IMachineBendingShortening CreateMachineBendingShortening(IMachineBending machineBending, double inclusiveAngle, double modelRadius, double shortening)

@@ -50,7 +50,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces
       IMachine machine
       , ISheet sheet);
     IMachineBendingProductionRadius CreateMachineBendingProductionRadius(IMachineBending machineBending
-      , double inclusiveAngel
+      , double inclusiveAngle
       , double productionRadius);
     IMachineBendingShortening CreateMachineBendingShortening(IMachineBending machineBending
       , double inclusiveAngle

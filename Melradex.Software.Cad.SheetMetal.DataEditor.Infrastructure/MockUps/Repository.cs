@@ -76,7 +76,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.MockUps
 
         public IMachineBendingProductionRadius CreateMachineBendingProductionRadius(
             IMachineBending machineBending,
-            double inclusiveAngel,
+            double inclusiveAngle,
             double productionRadius)
         {
             throw new NotSupportedException();
