@@ -19,14 +19,14 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.MelradexMa
         {
             // Services come from the global ServiceLocator, so it must already be set up by the
             // host.
-            ILoggerFacade _logger = ServiceLocator.Current.GetInstance<ILoggerFacade>();
-            _logger.Log("Module MelradexMaterialImport initializing", Category.Debug, Priority.None);
-            IUnityContainer _unityContainer = ServiceLocator.Current.GetInstance<IUnityContainer>();
+            ILoggerFacade logger = ServiceLocator.Current.GetInstance<ILoggerFacade>();
+            logger.Log("Module MelradexMaterialImport initializing", Category.Debug, Priority.None);
+            IUnityContainer container = ServiceLocator.Current.GetInstance<IUnityContainer>();
             // The name string is the Unity registration key; resolving IImport by this name, or
             // resolving all named IImport registrations, yields MelradexMaterialImport. Changing
             // the text changes the key callers must use.
-            _unityContainer.RegisterType<IImport, MelradexMaterialImport>("Import from MELRADEX Material Text File");
-            _logger.Log("Module MelradexMaterialImport initialized", Category.Debug, Priority.None);
+            container.RegisterType<IImport, MelradexMaterialImport>("Import from MELRADEX Material Text File");
+            logger.Log("Module MelradexMaterialImport initialized", Category.Debug, Priority.None);
         }
     }
 }

@@ -286,9 +286,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 using (var sqlConnection = new SqlConnection(this.SourceConnectionString))
                 {
                     sqlConnection.Open();
-                    using (var sqlCommandFilterSheets = new SqlCommand("select * from WZG_LISTE", sqlConnection))
+                    using (var sqlCommand = new SqlCommand("select * from WZG_LISTE", sqlConnection))
                     {
-                        using (var reader = sqlCommandFilterSheets.ExecuteReader())
+                        using (var reader = sqlCommand.ExecuteReader())
                         {
                             while (reader.Read())
                             {
@@ -323,9 +323,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 		{
             bool readVersion = false;
             // read version
-            using (var sqlCommandFilterSheets = new SqlCommand("select * from DB_VERSION", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select * from DB_VERSION", sqlConnection))
             {                
-                using (var reader = sqlCommandFilterSheets.ExecuteReader())
+                using (var reader = sqlCommand.ExecuteReader())
                 {
                     while (reader.Read())
                     {                        
@@ -407,67 +407,67 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
         {
             var count = 0;
             // get materials
-            using (var sqlCommandFilterSheets = new SqlCommand("select count(*) from MAT_MATERIAL", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from MAT_MATERIAL", sqlConnection))
             {                
-                count += (int)sqlCommandFilterSheets.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
-            using (var sqlCommandSheet = new SqlCommand("select count(*) from MATERIAL", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from MATERIAL", sqlConnection))
             {                
-                count += (int)sqlCommandSheet.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool die groups
-            using (var sqlCommandFilterTools = new SqlCommand("select count(*) from WZG_MA_GRUPPE", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_MA_GRUPPE", sqlConnection))
             {                
-                count += (int)sqlCommandFilterTools.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool piston groups
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from WZG_OW_GRUPPE", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_OW_GRUPPE", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool die
-            using (var sqlCommandFilterToolDie = new SqlCommand("select count(*) from WZG_MA", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_MA", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolDie.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
-            using (var sqlCommandFilterToolDie = new SqlCommand("select count(*) from WZG_MA_SCHWENK", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_MA_SCHWENK", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolDie.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
-            using (var sqlCommandFilterToolDie = new SqlCommand("select count(*) from WZG_SCHWENKBIEGER", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_SCHWENKBIEGER", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolDie.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool piston
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from WZG_OW", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_OW", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from WZG_WELLE", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_WELLE", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // ZbendTool
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from WZG_ZBIEG", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_ZBIEG", sqlConnection))
             {                
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool lists
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from WZG_LISTE", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from WZG_LISTE", sqlConnection))
             {
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             // tool group bending
-            using (var sqlCommandFilterToolPiston = new SqlCommand("select count(*) from API_SELECT_BEND_FACTORS_FOR_ALL_RAWMATERIALS", sqlConnection))
+            using (var sqlCommand = new SqlCommand("select count(*) from API_SELECT_BEND_FACTORS_FOR_ALL_RAWMATERIALS", sqlConnection))
             {
-                count += (int)sqlCommandFilterToolPiston.ExecuteScalar();
+                count += (int)sqlCommand.ExecuteScalar();
             }
 
             return count;
@@ -742,10 +742,10 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
         private void ReadAllToolPistonGroups(SqlConnection connection, IProgressStatus progress)
         {
-            using (var sqlCommandFilterToolDies = new SqlCommand("select * from WZG_OW_GRUPPE", connection))
+            using (var sqlCommand = new SqlCommand("select * from WZG_OW_GRUPPE", connection))
             {
                 // execute
-                using (var reader = sqlCommandFilterToolDies.ExecuteReader())
+                using (var reader = sqlCommand.ExecuteReader())
                 {
                     // while has rows read the data
                     while (reader.Read())
@@ -769,10 +769,10 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
         private void ReadAllToolDieGroups(SqlConnection connection, IProgressStatus progress)
         {
-            using (var sqlCommandFilterToolDies = new SqlCommand("select * from WZG_MA_GRUPPE", connection))
+            using (var sqlCommand = new SqlCommand("select * from WZG_MA_GRUPPE", connection))
             {
                 // execute
-                using (var reader = sqlCommandFilterToolDies.ExecuteReader())
+                using (var reader = sqlCommand.ExecuteReader())
                 {
                     // while has rows read the data
                     while (reader.Read())
@@ -1172,9 +1172,9 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 if(importedSheets.TryGetValue(preferedToolPairWithSheetKeyValue.Key, out readSheet))
                 {
                     var sheet = readSheet.Item1;
-                    string preferedToolPisonStr;
+                    string preferedToolPistonStr;
                     string preferedToolDieStr;
-                    if (this.readToolPistonGroupsPreferedToolPiston.TryGetValue(preferedToolPairWithSheetKeyValue.Value.Item1, out preferedToolPisonStr) 
+                    if (this.readToolPistonGroupsPreferedToolPiston.TryGetValue(preferedToolPairWithSheetKeyValue.Value.Item1, out preferedToolPistonStr) 
                         && this.readToolDieGroupsPreferedToolDie.TryGetValue(preferedToolPairWithSheetKeyValue.Value.Item2, out preferedToolDieStr))
                     {
                         IToolPiston toolPiston = null;
@@ -1183,7 +1183,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                         // A pair is created only when both preferred tools were newly created in
                         // this import. Pairs are never added to tools that already existed in the
                         // repository.
-                        if(importedToolPistons.TryGetValue(preferedToolPisonStr, out readToolPiston))
+                        if(importedToolPistons.TryGetValue(preferedToolPistonStr, out readToolPiston))
                         {
                             if (readToolPiston.Item2)   // is it a newly created ?
                             {
