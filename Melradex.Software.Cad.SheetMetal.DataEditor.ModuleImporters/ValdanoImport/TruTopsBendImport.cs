@@ -20,7 +20,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
         private readonly ILocalization localization;
         private int majorDBVersion = 0;
         private int minorDBVersion = 0;
-        private UnitSystemFlags databaseUnitSystem = 0;                     
+        private UnitSystemFlags databaseUnitSystem = UnitSystemFlags.None;                     
         private string databaseProductId = String.Empty;
 
         private HashSet<string> selectedToolLists = null;
@@ -272,7 +272,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
 
             this.majorDBVersion = 0;
             this.minorDBVersion = 0;
-            this.databaseUnitSystem = (UnitSystemFlags)0;
+            this.databaseUnitSystem = UnitSystemFlags.None;
 
             this.reportList.Clear();           
         }
@@ -617,7 +617,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                             {
                                 var material = readMaterial.Item1;
                                 var availableSheets = TargetRepository.GetSheets(material.Name, numericalThickness,
-                                    Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.Precisions.PrecisionDoubleType,
+                                    Precisions.PrecisionDoubleType,
                                     parsedCoating, parsedFoil, parsedScratchFree, isInchEnum);
                                 if (availableSheets.Any())
                                 {
@@ -1062,7 +1062,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                         {
                             // Without a selection nothing is recorded here, so readToolLists stays
                             // empty until CreateMachines fills it with all imported tools.
-                            importWithToolList = this.selectedToolLists.Contains(toolListName) ? true : false;
+                            importWithToolList = this.selectedToolLists.Contains(toolListName);
                         }
 
                         if(importWithToolList)
