@@ -1,6 +1,7 @@
 using System;
 using CommonServiceLocator;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Events;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 
@@ -40,7 +41,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Utility
 			{
 				// The repository is resolved on every call, so it reflects the current options
 				// rather than those at construction.
-				var repository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+				var repository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
 				if (repository.GetOptions().UsingPassword)
 				{
 					var optionPassword = repository.GetOptions().Password;

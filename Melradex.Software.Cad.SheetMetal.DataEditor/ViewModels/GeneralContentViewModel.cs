@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Microsoft.Practices.Prism.Mvvm;
+using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
 using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
 using System.Linq.Expressions;
 using CommonServiceLocator;
@@ -31,7 +32,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             AddPropertyForErrorData(() => ConfirmNewPassword);
             AddPropertyForErrorData(() => NewPassword);
             AddPropertyForErrorData(() => UsingPassword);
-            var usingPassword = ServiceLocator.Current.GetInstance<IRepository>("LocalContext").GetOptions().UsingPassword;
+            var usingPassword = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext).GetOptions().UsingPassword;
             // The snapshot stores the current UsingPassword and empty new and confirm passwords;
             // IsModified compares against it. IsOldPasswordRequired starts equal to usingPassword.
             viewModelData = new PasswordOptionsData(usingPassword, string.Empty, string.Empty, usingPassword, string.Empty);
@@ -104,7 +105,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                 if (string.Compare(viewModelData.OldPassword, value, StringComparison.Ordinal) != 0)
                 {
                     viewModelData.OldPassword = value;
-                    var repOptions = ServiceLocator.Current.GetInstance<IRepository>("LocalContext").GetOptions();
+                    var repOptions = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext).GetOptions();
                     // The old password counts as correct only on an exact ordinal match with the
                     // stored one; otherwise the old password is still required.
                     IsOldPasswordRequired = string.Compare(viewModelData.OldPassword, repOptions.Password, StringComparison.Ordinal) != 0;
@@ -208,7 +209,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             // counts as OK.
             if (viewModelData.IsModified)
             {
-                var repository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+                var repository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
                 var repOptions = repository.GetOptions();
                 return repository.DoTransaction(() =>
                     {

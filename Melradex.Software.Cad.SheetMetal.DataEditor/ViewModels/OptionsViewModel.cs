@@ -4,6 +4,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
     using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
     using CommonServiceLocator;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure;
+    using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Interfaces;
     using Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.InteractionRequests.ViewModels;
     using Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels.BaseClasses;
@@ -237,7 +238,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                 ServiceLocator.Current.GetInstance<IBusyState>().SetBusy();
 
                 // Call Repository.RecreateInMemory() to recreate Database from old stuff
-                ServiceLocator.Current.GetInstance<IRepository>("LocalContext").RecreateInMemory();
+                ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext).RecreateInMemory();
 
                 base.CancelAction();
 

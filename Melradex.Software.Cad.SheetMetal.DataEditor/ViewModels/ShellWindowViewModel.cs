@@ -521,7 +521,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
       // If the connection dialog returns false, the import is skipped and no report is published.
       if (import.ShowUserDefinedConnectionDlg())
       {
-        import.TargetRepository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+        import.TargetRepository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
         var importsCommand = new AsyncDelegateCommand(import.Import);
         ProgressNotification(Localization.GetLocalizedMelradexMessage(60420, "MELRADEX Material Import"), importsCommand);
         // A report is published only when the importer produced one. A cancelled import can still
@@ -551,7 +551,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
       IImport import = container.Resolve<IImport>("Import from TruTops Bend Database");
       if (import.ShowUserDefinedConnectionDlg())
       {
-        import.TargetRepository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+        import.TargetRepository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
         var importsCommand = new AsyncDelegateCommand(import.Import);
         ProgressNotification(Localization.GetLocalizedMelradexMessage(60422, "TruTops Bend Import"), importsCommand);
         if (import.ImportReport != null)
@@ -580,7 +580,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         var closeContentEvent = new CloseContentEventArgs(CloseContentRequest.Immediately);
         var eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
         eventAggregator.GetEvent<CloseContentEvent>().Publish(closeContentEvent);
-        var repository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+        var repository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
         // A null repository skips the recreate silently, but the content has already been closed.
         if (repository != null)
           repository.RecreateRepository();
@@ -623,7 +623,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         // The cast to the concrete type is needed because the enable and disable methods are not
         // on IEnabledEditState.
         var enabledEditingState = enabledEditState as Utility.EnabledEditState;
-        var repository = ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+        var repository = ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
         // When a password is required, the enable itself happens inside EditEnableViewModel. This
         // method does not check the result afterwards.
         if (repository.GetOptions().UsingPassword)

@@ -422,7 +422,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             {
                 // Only the repository registered as "LocalContext" gets the new allowed system.
                 IRepository repository =
-                    ServiceLocator.Current.GetInstance<IRepository>("LocalContext");
+                    ServiceLocator.Current.GetInstance<IRepository>(DataContextNames.LocalContext);
 
                 // Set before the close request is published, so handlers that read the
                 // repository see the new system.
