@@ -41,9 +41,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.Utility
 
 			                                         				break;
 			                                         			case NotifyCollectionChangedAction.Remove:
-			                                         				foreach (UIElement elementLoopVariable in e.OldItems)
+			                                         				foreach (UIElement element in e.OldItems)
 			                                         				{
-			                                         					var element = elementLoopVariable;
 			                                         					// The Contains check lets a view that was never
 			                                         					// added to the ribbon be removed without error.
 			                                         					if (regionTarget.Items.Contains(element))

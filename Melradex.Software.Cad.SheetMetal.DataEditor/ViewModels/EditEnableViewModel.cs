@@ -23,7 +23,6 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         public EditEnableViewModel(EnabledEditState editEnabledState)
         {
             this.userPassword = string.Empty;
-            this.userPassword = string.Empty;
             this.editEnableState = editEnabledState;
             // Registers the property so SetError can attach validation messages to it.
             this.AddPropertyForErrorData(() => this.UserPassword);

@@ -67,19 +67,19 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         /// </summary>
         public UnitsContentViewModel()
         {
-            this.Title = Localization.GetLocalizedMelradexMessage(60426, "Einheiten", new object[0]);
+            this.Title = Localization.GetLocalizedMelradexMessage(60426, "Einheiten");
 
             // available length units
-            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("mm"), Localization.GetLocalizedMelradexMessage(60427, "Millimeter (mm)", new object[0]));
-            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("cm"), Localization.GetLocalizedMelradexMessage(60428, "Zentimeter (cm)", new object[0]));
-            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("m"), Localization.GetLocalizedMelradexMessage(60429, "Meter (m)", new object[0]));
+            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("mm"), Localization.GetLocalizedMelradexMessage(60427, "Millimeter (mm)"));
+            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("cm"), Localization.GetLocalizedMelradexMessage(60428, "Zentimeter (cm)"));
+            this.availableMetricLengthUnits.Add(LengthPhysicalUnit.Create("m"), Localization.GetLocalizedMelradexMessage(60429, "Meter (m)"));
 
-            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("in"), Localization.GetLocalizedMelradexMessage(60430, "Inch (in)", new object[0]));
-            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("ft"), Localization.GetLocalizedMelradexMessage(60431, "Feet (ft)", new object[0]));
-            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("yd"), Localization.GetLocalizedMelradexMessage(60432, "Yard (yd)", new object[0]));
+            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("in"), Localization.GetLocalizedMelradexMessage(60430, "Inch (in)"));
+            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("ft"), Localization.GetLocalizedMelradexMessage(60431, "Feet (ft)"));
+            this.availableImperialLengthUnits.Add(LengthPhysicalUnit.Create("yd"), Localization.GetLocalizedMelradexMessage(60432, "Yard (yd)"));
 
             // unit system
-            if (ApplicationSettings.UnitSystemType == global::Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.UnitSystemFlags.Metric)
+            if (ApplicationSettings.UnitSystemType == UnitSystemFlags.Metric)
             {
                 this.unitSystemType = new MetricUnitSystem(this);
                 this.metricLengthUnit = ApplicationSettings.LengthUnit;
@@ -93,7 +93,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                     this.metricLengthUnit = this.availableMetricLengthUnits.Keys.First();
                 }
             }
-            else if (ApplicationSettings.UnitSystemType == global::Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.UnitSystemFlags.Imperial)
+            else if (ApplicationSettings.UnitSystemType == UnitSystemFlags.Imperial)
             {
                 this.unitSystemType = new ImperialUnitSystem(this);
                 this.metricLengthUnit = this.availableMetricLengthUnits.Keys.First();
@@ -105,7 +105,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                     this.imperialLengthUnit = this.availableImperialLengthUnits.Keys.First();
                 }
             }
-            else if (ApplicationSettings.UnitSystemType == global::Melradex.Software.Cad.SheetMetal.DataEditor.Infrastructure.Constants.UnitSystemFlags.All)
+            else if (ApplicationSettings.UnitSystemType == UnitSystemFlags.All)
             {
                 // With this strategy LengthUnit and AvailableLengthUnits throw, so metric or
                 // imperial must be chosen before they are read or OK is pressed.
@@ -120,8 +120,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             }
 
             // available angle units
-            this.availableAngleUnits.Add(AnglePhysicalUnit.Create("°"), Localization.GetLocalizedMelradexMessage(60433, "Grad (°)", new object[0]));
-            this.availableAngleUnits.Add(AnglePhysicalUnit.Create("rad"), Localization.GetLocalizedMelradexMessage(60434, "Radiant (rad)", new object[0]));
+            this.availableAngleUnits.Add(AnglePhysicalUnit.Create("°"), Localization.GetLocalizedMelradexMessage(60433, "Grad (°)"));
+            this.availableAngleUnits.Add(AnglePhysicalUnit.Create("rad"), Localization.GetLocalizedMelradexMessage(60434, "Radiant (rad)"));
 
             // angle unit
             this.angleUnit = ApplicationSettings.AngleUnit;
