@@ -296,16 +296,16 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
         private class PasswordOptionsData
         {
             private readonly bool noModifiedUsingPassword;
-            private readonly string noModifiedOldNewPassword;
+            private readonly string noModifiedNewPassword;
             private readonly string noModifiedConfirmNewPassword;
 
-            internal PasswordOptionsData(bool noModifiedUsingPassword, string noModifiedOldNewPassword, string noModifiedConfirmNewPassword, bool isOldPasswordRequired, string oldPassword)
+            internal PasswordOptionsData(bool noModifiedUsingPassword, string noModifiedNewPassword, string noModifiedConfirmNewPassword, bool isOldPasswordRequired, string oldPassword)
             {
                 this.noModifiedUsingPassword = noModifiedUsingPassword;
-                this.noModifiedOldNewPassword = noModifiedOldNewPassword;
+                this.noModifiedNewPassword = noModifiedNewPassword;
                 this.noModifiedConfirmNewPassword = noModifiedConfirmNewPassword;
                 UsingPassword = this.noModifiedUsingPassword;
-                NewPassword = this.noModifiedOldNewPassword;
+                NewPassword = this.noModifiedNewPassword;
                 ConfirmNewPassword = this.noModifiedConfirmNewPassword;
                 OldPassword = oldPassword;
                 IsOldPasswordRequired = isOldPasswordRequired;
@@ -318,7 +318,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
                     // The old password and IsOldPasswordRequired are not part of the comparison,
                     // so typing the old password alone is not a modification.
                     return noModifiedUsingPassword != UsingPassword ||
-                            string.Compare(noModifiedOldNewPassword, NewPassword, StringComparison.Ordinal) != 0 ||
+                            string.Compare(noModifiedNewPassword, NewPassword, StringComparison.Ordinal) != 0 ||
                             string.Compare(noModifiedConfirmNewPassword, ConfirmNewPassword, StringComparison.Ordinal) != 0;
                 }
 

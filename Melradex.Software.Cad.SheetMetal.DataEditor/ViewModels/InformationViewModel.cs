@@ -133,15 +133,15 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             get
             {
                 string other = "";
-                foreach (string to in otherCopyrights)
+                foreach (string otherCopyright in otherCopyrights)
                 {
                     if (string.IsNullOrEmpty(other))
                     {
-                        other += to;
+                        other += otherCopyright;
                     }
                     else
                     {
-                        other += Environment.NewLine + to;
+                        other += Environment.NewLine + otherCopyright;
                     }
                 }
 

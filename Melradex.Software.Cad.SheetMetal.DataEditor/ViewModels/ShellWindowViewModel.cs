@@ -31,7 +31,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
     DelegateCommand closedCommand;
     DelegateCommand closingCommand;
     DelegateCommand cancelClosingCommand;
-    DelegateCommand editEnableComamnd;
+    DelegateCommand editEnableCommand;
 
     DelegateCommand optionsCommand;
     DelegateCommand informationCommand;
@@ -144,7 +144,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
 
     public ICommand EditEnableCommand
     {
-      get { return editEnableComamnd ?? (editEnableComamnd = new DelegateCommand(EditEnableAction, CanEditEnableAction)); }
+      get { return editEnableCommand ?? (editEnableCommand = new DelegateCommand(EditEnableAction, CanEditEnableAction)); }
     }
 
     public IInteractionRequest NotificationInteractionRequest

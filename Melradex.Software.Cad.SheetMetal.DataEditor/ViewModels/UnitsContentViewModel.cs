@@ -139,16 +139,16 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             // Labels show a sample value with i digits. With "." as separator, key 0 is "0", 1 is
             // "0.1", 3 is "0.123" and 8 is "0.12345678". The separator comes from the current
             // culture, so a "," culture gives "0,123".
-            string s = "0" +
+            string label = "0" +
                 CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             for (int i = 0; i <= MaxLengthDecimalPlaces; i++)
             {
                 if (i > 0)
                 {
-                    // s keeps growing across iterations, so each label extends the previous one,
+                    // label keeps growing across iterations, so each label extends the previous one,
                     // and the loop must count upwards.
-                    s += i.ToString();
-                    this.availableLengthDecimalPlaces.Add(i, s);
+                    label += i.ToString();
+                    this.availableLengthDecimalPlaces.Add(i, label);
                 }
                 else
                 {
@@ -159,8 +159,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             // available decimal places for angle
             this.angleDecimalPlaces = ApplicationSettings.AngleNumberOfDecimalPlaces;
 
-            // Reset, because s still holds the longest length label.
-            s = "0" +
+            // Reset, because label still holds the longest length label.
+            label = "0" +
                 CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             // Same labelling for angles, with keys 0 to MaxAngleDecimalPlaces; the tenth digit is
@@ -169,8 +169,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels
             {
                 if (i > 0)
                 {
-                    s += (i % 10).ToString();
-                    this.availableAngleDecimalPlaces.Add(i, s);
+                    label += (i % 10).ToString();
+                    this.availableAngleDecimalPlaces.Add(i, label);
                 }
                 else
                 {

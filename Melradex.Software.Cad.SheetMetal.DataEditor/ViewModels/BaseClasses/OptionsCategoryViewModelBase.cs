@@ -5,7 +5,7 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels.BaseClasses
 {
 	public abstract class OptionsCategoryViewModelBase
 	{
-		private DelegateCommand _ShowCommad;
+		private DelegateCommand _ShowCommand;
 
 
 		public abstract string Title { get; }
@@ -13,12 +13,12 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ViewModels.BaseClasses
 		public OptionsCategoryViewModelBase()
 		{
 			// CanShowAction always returns true, so the command is always executable.
-			_ShowCommad = new DelegateCommand(ShowAction, CanShowAction);
+			_ShowCommand = new DelegateCommand(ShowAction, CanShowAction);
 		}
 
 		public ICommand ShowCommand
 		{
-			get { return _ShowCommad; }
+			get { return _ShowCommand; }
 		}
 
 		/// <summary>
