@@ -68,8 +68,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
             string selectedConnection = string.Empty;
             selectedToolLists = null;
             var interactionRequestProvider = ServiceLocator.Current.GetInstance<IInteractionRequestProvider>();
-            var l = ServiceLocator.Current.GetInstance<ILocalization>();
-            bool result = interactionRequestProvider.SqlDatabaseSelection(l.GetLocalizedMelradexMessage(60571, "Auswahl TruTops Bend Datenbank"), "TruDBUser", "<password>", serverName =>
+            var localizationService = ServiceLocator.Current.GetInstance<ILocalization>();
+            bool result = interactionRequestProvider.SqlDatabaseSelection(localizationService.GetLocalizedMelradexMessage(60571, "Auswahl TruTops Bend Datenbank"), "TruDBUser", "<password>", serverName =>
             {
                 return serverName.Contains("VALDANO");
             }, databaseName =>
@@ -86,8 +86,8 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                 if (hasToolLists)
                 {
                     IEnumerable<string> selectedToolListNames;
-                    bool toolListSelectionChanged = interactionRequestProvider.NameListSelection(l.GetLocalizedMelradexMessage(60572, "Werkzeugliste auswählen"), l.GetLocalizedMelradexMessage(60573, "Wählen Sie eine oder mehrere Werkzeuglisten für den Import aus,\noder keine um alle Werkzeuge zu importieren."),
-                        l.GetLocalizedMelradexMessage(60574, "Werkzeugliste"), true, toolListNames, out selectedToolListNames);
+                    bool toolListSelectionChanged = interactionRequestProvider.NameListSelection(localizationService.GetLocalizedMelradexMessage(60572, "Werkzeugliste auswählen"), localizationService.GetLocalizedMelradexMessage(60573, "Wählen Sie eine oder mehrere Werkzeuglisten für den Import aus,\noder keine um alle Werkzeuge zu importieren."),
+                        localizationService.GetLocalizedMelradexMessage(60574, "Werkzeugliste"), true, toolListNames, out selectedToolListNames);
                     // Cancelling the list dialog makes the whole selection fail. Choosing no lists
                     // means no filter, so selectedToolLists stays null.
                     if (toolListSelectionChanged)
@@ -231,12 +231,12 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                     }                    
                     this.Undo();
                 }
-                catch (SqlException sex)
+                catch (SqlException sqlex)
                 {
                     reportList.Add(localization.GetLocalizedMelradexMessage(60586, "Es ist ein Fehler aufgetreten."));
-                    if(!string.IsNullOrEmpty(sex.Message))
+                    if(!string.IsNullOrEmpty(sqlex.Message))
                     {
-                        reportList.Add(sex.Message);                        
+                        reportList.Add(sqlex.Message);                        
                     }                    
                     this.Undo();
                 }
@@ -647,17 +647,17 @@ namespace Melradex.Software.Cad.SheetMetal.DataEditor.ModuleImporters.ValdanoImp
                                 {
                                     // New sheets get coating, foil, scratch-free and unit system
                                     // from the row. Reused sheets keep their own values.
-                                    var tempSheet = TargetRepository.CreateSheet(sheetName, numericalThickness);
-                                    tempSheet.Material = material;
-                                    importedSheets.Add(sheetName, new Tuple<ISheet, bool>(tempSheet, true));
+                                    var newSheet = TargetRepository.CreateSheet(sheetName, numericalThickness);
+                                    newSheet.Material = material;
+                                    importedSheets.Add(sheetName, new Tuple<ISheet, bool>(newSheet, true));
 
-                                    TargetRepository.Add(tempSheet);
+                                    TargetRepository.Add(newSheet);
 
-                                    coatingDefinition.TrySetValue(parsedCoating, tempSheet);
-                                    foilTypeDefinition.TrySetValue(parsedFoil, tempSheet);
-                                    scratchFreeDefinition.TrySetValue(parsedScratchFree, tempSheet);
+                                    coatingDefinition.TrySetValue(parsedCoating, newSheet);
+                                    foilTypeDefinition.TrySetValue(parsedFoil, newSheet);
+                                    scratchFreeDefinition.TrySetValue(parsedScratchFree, newSheet);
 
-                                    tempSheet.AllowedUnitSystem = isInchEnum; 
+                                    newSheet.AllowedUnitSystem = isInchEnum; 
 
 
                                     if (!string.IsNullOrEmpty(preferedOWGRUPPE) && 
