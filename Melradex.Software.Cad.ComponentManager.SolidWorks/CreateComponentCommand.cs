@@ -91,7 +91,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                     component.SetDefaultProperties();
                     component.SetUnitSystem(_newComponent);
                     component.SetComponentValues(_newComponent);
-                    ((IModelDoc2) targetDoc).EditRebuild3();
+                    targetDoc.EditRebuild3();
                     targetDoc.SaveDocument();
                     // Cleared after a successful save, so the finally block closes the document
                     // only when a step failed.

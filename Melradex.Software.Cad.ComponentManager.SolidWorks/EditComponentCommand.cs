@@ -221,7 +221,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
             // subcomponent, so the change undoes as one step from the user's view.
             if (_editComponentModel != null)
             {
-                ((IModelDoc2)this.RunningContext.ActiveDocument).Extension.StartRecordingUndoObject();
+                this.RunningContext.ActiveDocument.Extension.StartRecordingUndoObject();
                 // Recording is finished in finally, so an exception in SetComponentValues or the
                 // rebuild never leaves an undo recording open.
                 try
@@ -229,11 +229,11 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                     _editComponentModel.SetComponentValues(_editComponent);
 
                     // update the model.
-                    ((IModelDoc2)_editComponentModel.ModelDocument).EditRebuild3();
+                    _editComponentModel.ModelDocument.EditRebuild3();
                 }
                 finally
                 {
-                    ((IModelDoc2)this.RunningContext.ActiveDocument).Extension.FinishRecordingUndoObject(Definition.UndoName);
+                    this.RunningContext.ActiveDocument.Extension.FinishRecordingUndoObject(Definition.UndoName);
                 }
             }
         }
