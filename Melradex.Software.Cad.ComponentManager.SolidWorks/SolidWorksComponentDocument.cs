@@ -336,7 +336,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 
                     // Units.
 
-                    UserPreferenceInteger lengthDimensionUnePrefs = new UserPreferenceInteger(modelDocument,
+                    UserPreferenceInteger lengthDimensionUnitPrefs = new UserPreferenceInteger(modelDocument,
                         swUserPreferenceIntegerValue_e.swUnitsLinear);
                     UserPreferenceInteger lengthDisplayUnitPrefs = new UserPreferenceInteger(modelDocument,
                         swUserPreferenceIntegerValue_e.swUnitsLinearDecimalDisplay);
@@ -363,7 +363,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                     {
                         // SI units.
 
-                        lengthDimensionUnePrefs.Value = (int)swLengthUnit_e.swMM;
+                        lengthDimensionUnitPrefs.Value = (int)swLengthUnit_e.swMM;
                         lengthDisplayUnitPrefs.Value = (int)swFractionDisplay_e.swDECIMAL;
                         lengthDecimalsUnitPrefs.Value = 2;
 
@@ -383,7 +383,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
                     {
                         // IPS units.
 
-                        lengthDimensionUnePrefs.Value = (int)swLengthUnit_e.swINCHES;
+                        lengthDimensionUnitPrefs.Value = (int)swLengthUnit_e.swINCHES;
                         lengthDisplayUnitPrefs.Value = (int)swFractionDisplay_e.swDECIMAL;
                         lengthDecimalsUnitPrefs.Value = 4;
 

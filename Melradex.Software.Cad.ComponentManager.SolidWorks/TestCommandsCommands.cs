@@ -83,8 +83,8 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
     {
         #region Constructor
 
-        internal TestSetComponentAttributeCommandDefinition (CommandManager maanager)
-            : base("TestSetComponentAttribute", maanager)
+        internal TestSetComponentAttributeCommandDefinition (CommandManager manager)
+            : base("TestSetComponentAttribute", manager)
         {
         }
         #endregion
@@ -272,11 +272,11 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 
                 if (components != null)
                 {
-                    foreach (object obj in components)
+                    foreach (object occurrence in components)
                     {
                         // Suppressed or lightweight components can return no model document and
                         // are skipped.
-                        ModelDoc2 loopDocument = (ModelDoc2)((Component2)obj).GetModelDoc2();
+                        ModelDoc2 loopDocument = (ModelDoc2)((Component2)occurrence).GetModelDoc2();
 
                         if (loopDocument != null)
                         {
