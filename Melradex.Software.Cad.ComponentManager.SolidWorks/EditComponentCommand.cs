@@ -36,7 +36,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
         internal EditComponentCommand(CommandManager manager, EditComponentCommandDefinition definition) 
             : base(manager, definition)
         {
-            _editComponent = null;
+            _editComponentModel = null;
             _editComponent = null;
             _melradexCommand = null;
         }
