@@ -56,7 +56,7 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
             Product = Resources.Message_ComponentManager;
             ProductDescription = Resources.Message_ComponentManagerDescription;
             ProductVersion = string.Format(Resources.Message_Version, version);
-            BuildDate = string.Format(Resources.Message_BuildDate, "6.1.2016");
+            BuildDate = string.Format(Resources.Message_BuildDate, Version.DATE);
             ComponentCatalog = "";
             ComponentManagerAddin addin;
             if(manager.Addin is ComponentManagerAddin)
