@@ -17,9 +17,9 @@ using Melradex.Software.Cad.ComponentManager.Ui.Wpf;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 {
-	///
+	/// <summary>
 	/// ComponentManager Add-in Implemention for SolidWorks.
-	///
+	/// </summary>
 	[Guid("0A4DF729-F928-4E77-B3D9-EBEDE9ECF7FA")]
 	[ComDefaultInterface(typeof(ISolidWorksAddinDefault))]
 	[Addin(Title = "MELRADEX Component Manager", Description = "Application to create and modify components", SolidWorksVersion = 2016, LoadAtStartup = true)]
@@ -29,19 +29,19 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 		ISolidWorksAddinDefault,
 		ISwAddin
 	{
-		/// 
+		/// <summary>
 		/// Melradex identification string.
-		/// 
+		/// </summary>
 		public const string MelradexIdent = "@(#) ComponentManagerAddin.cs $LastChangedRevision: 379 $ $LastChangedDate: 2016-01-06 11:05:56 +0100 (Mi, 06 Jan 2016) $";
 
-		/// 
+		/// <summary>
 		/// Gets the ComponentManager instance.
-		/// 
+		/// </summary>
 		internal SolidWorksComponentManager ComponentManager { get; private set; }
 
-		/// 
+		/// <summary>
 		/// Initializes a new instance of the ComponentManagerAddin class.
-		/// 
+		/// </summary>
 		public ComponentManagerAddin()
 		{
 			//Set the application name
@@ -129,10 +129,10 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			}
 		}
 
-		/// 
+		/// <summary>
 		/// Creates all attribute definitions this add-in uses.
-		/// 
-		/// The attribute manager.
+		/// </summary>
+		/// <param name="attributeManager">The attribute manager.</param>
 		protected override void CreateAttributeDefinitions(AttributeManager attributeManager)
 		{
 			// Base definitions are created first, then this add-in's own identification attribute
@@ -143,10 +143,10 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			// itself is not kept.
 			new ComponentIdentificationAttributeDefinition(attributeManager);
 		}
-		/// 
+		/// <summary>
 		/// Create all precondition this add-in uses.
-		/// 
-		/// The command manager.
+		/// </summary>
+		/// <param name="commandManager">The command manager.</param>
 		protected override void CreateCommandPreconditions(CommandManager commandManager)
 		{
 			// The base preconditions are registered first; the insert command's
@@ -156,10 +156,10 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			// Registers itself with the command manager through its constructor.
 			new ActiveDocumentIsComponentPrecondition(commandManager);
 		}
-		/// 
+		/// <summary>
 		/// Creates all commands this add-in uses.
-		/// 
-		/// The command manager.
+		/// </summary>
+		/// <param name="commandManager">The command manager.</param>
 		protected override void CreateCommands(CommandManager commandManager)
 		{
 			// Each constructor registers its definition with the command manager.
@@ -175,10 +175,10 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			new EditComponentDefinitionCommandDefinition(commandManager);
 			new RemoveComponentDefinitionCommandDefinition(commandManager);
 		}
-		/// 
+		/// <summary>
 		/// Defines the user interface this add-in uses.
-		/// 
-		/// The user interface manager.
+		/// </summary>
+		/// <param name="userInterfaceManager">The user interface manager.</param>
 		protected override void DefineUserInterface(UserInterfaceManager userInterfaceManager)
 		{
 			// The separator is not created in CreateCommands; it is looked up like the others.

@@ -44,9 +44,9 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 
 
 
-        /// <vsSummary>
+        /// <summary>
         /// Executes the command. (Inherited from Melradex.Software.Shared.Cad.Addin.SolidWorks.CommandFramework.Command)
-        /// </vsSummary>
+        /// </summary>
         public override void Run()
         {
             // The cursor is restored in the finally block, so it comes back even when validation

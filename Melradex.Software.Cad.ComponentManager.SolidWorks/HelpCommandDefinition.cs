@@ -5,15 +5,15 @@ using Melradex.Software.Shared.Tools.Localisation.Properties;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 {
-	/// 
+	/// <summary>
 	/// Definition of the command for help.
-	/// 
+	/// </summary>
 	public class HelpCommandDefinition : CommandDefinition
 	{
-		/// 
-		/// Initializes a new instance of the  class.
-		/// 
-		/// The command manager for this command definition.
+		/// <summary>
+		/// Initializes a new instance of the <see cref="HelpCommandDefinition"/> class.
+		/// </summary>
+		/// <param name="manager">The command manager for this command definition.</param>
 		public HelpCommandDefinition(CommandManager manager)
 			: base(@"Help", manager)
 		{

@@ -12,15 +12,15 @@ using Melradex.Software.Cad.ComponentManager.Ui;
 
 namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 {
-	/// 
+	/// <summary>
 	/// Definition of the command for inserting a existion component into a SolidWorks model.
-	/// 
+	/// </summary>
 	internal class InsertComponentCommandDefinition : CommandDefinition
 	{
-		/// 
-		/// Initializes a new instance of the  class.
-		/// 
-		/// The command manager for this command definition.
+		/// <summary>
+		/// Initializes a new instance of the <see cref="InsertComponentCommandDefinition"/> class.
+		/// </summary>
+		/// <param name="manager">The command manager for this command definition.</param>
 		public InsertComponentCommandDefinition(CommandManager manager)
 			: base(@"InsertComponent", manager)
 		{
@@ -40,9 +40,9 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			return new InsertComponentCommand(manager, this);
 		}
 	}
-	/// 
+	/// <summary>
 	/// Insert a component into a model.
-	/// 
+	/// </summary>
 	internal class InsertComponentCommand
 		: Command
 	{
@@ -87,9 +87,9 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 			//Create Ui
 			_melradexCommand.Run();
 		}
-		/// 
+		/// <summary>
 		/// Execution of the command command.
-		/// 
+		/// </summary>
 		public override void Execute()
 		{
 			// Checked again at execution, since the active document may have changed while the
@@ -167,9 +167,9 @@ namespace Melradex.Software.Cad.ComponentManager.SolidWorks
 		}
 
 		
-		/// 
+		/// <summary>
 		/// Liefert die verwendeten Resourcen wieder frei.
-		/// 
+		/// </summary>
 		public override void Dispose()
 		{
 			//Free model parameters
